@@ -196,9 +196,9 @@ namespace PiratesAttack
         public List<BallProjectile> BallCannonsProyectiles;
         public List<Barco> Barcos;
 
-        public Bloom bloom;
+        public Bloom.Bloom bloom;
 
-        public Sun sun;
+        public Sun.Sun sun;
         public NieblaParametros niebla;
 
         public Jugador jugador;
@@ -750,7 +750,7 @@ namespace PiratesAttack
             {
                 // The Executed state marks an object as free to reuse. This returns the first free
                 // one, or null when every object in the pool is busy.
-                if (this.BallBarcosProyectiles[k].State == ReusableObjectStates.Executed)
+                if (this.BallBarcosProyectiles[k].State == ReusableObjectStates.Inactivo)
                 {
                     i = k;
                     break;
@@ -769,7 +769,7 @@ namespace PiratesAttack
 
             for (int k = 0; k < BallCannonsProyectiles.Count; k++)
             {
-                if (this.BallCannonsProyectiles[k].State == ReusableObjectStates.Executed)
+                if (this.BallCannonsProyectiles[k].State == ReusableObjectStates.Inactivo)
                 {
                     i = k;
                     break;
@@ -790,7 +790,7 @@ namespace PiratesAttack
             {
                 // Ordinary and boss ships share one pool, and the IsBoss flag keeps the two kinds
                 // apart.
-                if (this.Barcos[k].State == ReusableObjectStates.Executed && !this.Barcos[k].IsBoss)
+                if (this.Barcos[k].State == ReusableObjectStates.Inactivo && !this.Barcos[k].IsBoss)
                 {
                     i = k;
                     break;
@@ -810,7 +810,7 @@ namespace PiratesAttack
             for (int k = 0; k < Barcos.Count; k++)
             {
                 // Only ordinary ships in the Executing state are counted. Bosses are left out.
-                if (this.Barcos[k].State == ReusableObjectStates.Executing && !this.Barcos[k].IsBoss)
+                if (this.Barcos[k].State == ReusableObjectStates.Activo && !this.Barcos[k].IsBoss)
                 {
                     cuantos++;
                 }
@@ -824,7 +824,7 @@ namespace PiratesAttack
 
             for (int k = 0; k < Barcos.Count; k++)
             {
-                if (this.Barcos[k].State == ReusableObjectStates.Executed && this.Barcos[k].IsBoss)
+                if (this.Barcos[k].State == ReusableObjectStates.Inactivo && this.Barcos[k].IsBoss)
                 {
                     i = k;
                     break;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using PiratesAttackLibs;
 using PiratesAttack.Screens;
-using PiratesAttack.Screens.Level;
 using System;
 using PiratesAttack.PhysicObjects;
 

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using PiratesAttack.Screens;
-using PiratesAttackLibs.ScreenManager;
 using PiratesAttack.PhysicObjects;
 using PiratesAttackLibs.Bases;
 
@@ -144,7 +143,7 @@ namespace PiratesAttack
                 // Dead ships keep their slot so that mapabarcos[count] stays aligned with the
                 // index in barcos. Skipping count++ here would shift every later ship onto the
                 // wrong marker.
-                if(b.State == ReusableObjectStates.Dead)
+                if(b.State == ReusableObjectStates.Inactivo)
                 {
                     mapabarcos[count].Pintar = false;
                     count++;

@@ -3,7 +3,6 @@ namespace PiratesAttack.PhysicObjects
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using PiratesAttack;
-    using PiratesAttack.Model3D;
     using PiratesAttack.Particle3D;
     using PiratesAttack.Screens;
     using JigLibX.Collision;
@@ -62,7 +61,7 @@ namespace PiratesAttack.PhysicObjects
         {
             // Only a launched ball moves its trail or reacts to contacts; balls in the Final state
             // are skipped entirely.
-            if (State == ReusableObjectStates.Iniciado)
+            if (State == ReusableObjectStates.Activo)
             {
                 trailEmitter.Update(gameTime, body.Position);
 
@@ -171,7 +170,7 @@ namespace PiratesAttack.PhysicObjects
 
         private void Draw(GameTime gameTime, string efecto)
         {
-            if (State == ReusableObjectStates.Iniciado && Pintar)
+            if (State == ReusableObjectStates.Activo && Pintar)
             {
                 if (model != null)
                 {
@@ -256,7 +255,7 @@ namespace PiratesAttack.PhysicObjects
             // Stale contacts are cleared first so the next Update does not explode the ball at its
             // spawn point.
             body.CollisionSkin.Collisions.Clear();
-            State = ReusableObjectStates.Iniciado;                        
+            State = ReusableObjectStates.Activo;                        
             this.body.Velocity = Vector3.Zero;
             body.Position = position;
             this.body.EnableBody();
@@ -265,7 +264,7 @@ namespace PiratesAttack.PhysicObjects
         public void PonerenEstadoFinal()
         {
             body.CollisionSkin.Collisions.Clear();
-            State = ReusableObjectStates.Final;
+            State = ReusableObjectStates.Inactivo;
             this.body.Velocity = Vector3.Zero;
             this.body.DisableBody();
         }

@@ -13,7 +13,6 @@ using JigLibX.Math;
 using JigLibX.Collision;
 using JigLibX.Physics;
 using Microsoft.Xna.Framework.Design;
-using PiratesAttack.GUI;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 #endregion
@@ -190,7 +189,7 @@ namespace PiratesAttack.PhysicObjects
 
         public void IniciarBarcoLevel(GameScreen screen, int distBarcosAtaqueSelected)
         {
-            this.State = ReusableObjectStates.Desactivado;
+            this.State = ReusableObjectStates.Inactivo;
             this.screen = screen;
             DistBarcosAtaque = distBarcosAtaqueSelected;
             smokePlumeParticleSystem = screen.Game_Manager.smokePlumeParticles;
@@ -521,7 +520,7 @@ namespace PiratesAttack.PhysicObjects
 
         public override void Update(GameTime gameTime)
         {
-            if (State == ReusableObjectStates.Activado)
+            if (State == ReusableObjectStates.Activo)
             {
                 if (body != null)
                     Pintar = (screen as GameplayScreen).Game_Manager.IsInsideCone(body.Position,
@@ -732,7 +731,7 @@ namespace PiratesAttack.PhysicObjects
         /// </summary>
         private void UpdateIA(GameTime gametime)
         {
-            if ((!ModoDestruccion) && (State == ReusableObjectStates.Activado))
+            if ((!ModoDestruccion) && (State == ReusableObjectStates.Activo))
             {
                 float velocidad = speedinc;
                 float velataque = speedataqueinc;
@@ -880,7 +879,7 @@ namespace PiratesAttack.PhysicObjects
 
         private void DrawBarco(GameTime gameTime, Matrix View, Matrix Projection, Vector3 CameraPosition)
         {
-            if (Pintar && (State == ReusableObjectStates.Activado))
+            if (Pintar && (State == ReusableObjectStates.Activo))
             {
                 screen.Screen_Manager.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                 if (model != null)
@@ -1183,7 +1182,7 @@ namespace PiratesAttack.PhysicObjects
             if (body != null)
                 body.CollisionSkin.Collisions.Clear();
 
-            this.State = ReusableObjectStates.Activado;
+            this.State = ReusableObjectStates.Activo;
             if (IsBoss)
                 Vida = vidavaloranimada = BossSetting.Vida;
             else if (BarcoNivelTipo == 1)
@@ -1234,7 +1233,7 @@ namespace PiratesAttack.PhysicObjects
         {
             tiempoparaundirse = 0.0;
 
-            State = ReusableObjectStates.Desactivado;
+            State = ReusableObjectStates.Inactivo;
 
             if (body != null)
             {

@@ -156,7 +156,7 @@ namespace PiratesAttack.PhysicObjects
 
             // Refreshed every draw so bone animation or hierarchy changes are picked up.
             Box.CopyAbsoluteBoneTransformsTo(boneBoxTransforms);
-            BaseCamera viewCamera = screen.Game.Camera_Manager.ActiveCamera;
+            BaseCamera viewCamera = screen.Camera_Manager.ActiveCamera;
 
             // Draw the model. A model can have multiple meshes, so loop.
             for (int i = 0; i < Box.Meshes.Count; i++)

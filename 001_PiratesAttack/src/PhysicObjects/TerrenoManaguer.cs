@@ -59,7 +59,7 @@ namespace PiratesAttack.PhysicObjects
 
         public void Draw(GameTime gameTime)
         {
-            DrawTerreno(y.Camera_Manager.ActiveCamera.View, y.Camera_Manager.ActiveCamera.Projection, y.Camera_Manager.ActiveCamera.Position);
+            DrawTerreno(screen.Camera_Manager.ActiveCamera.View, screen.Camera_Manager.ActiveCamera.Projection, screen.Camera_Manager.ActiveCamera.Position);
         }
 
         /// <summary>
@@ -107,11 +107,11 @@ namespace PiratesAttack.PhysicObjects
                         effect.CurrentTechnique = effect.Techniques["MaskMap"];
 
                         effect.Parameters["World"].SetValue(world);
-                        effect.Parameters["View"].SetValue(y.Camera_Manager.ActiveCamera.View);
-                        effect.Parameters["Projection"].SetValue(y.Camera_Manager.ActiveCamera.Projection);
+                        effect.Parameters["View"].SetValue(screen.Camera_Manager.ActiveCamera.View);
+                        effect.Parameters["Projection"].SetValue(screen.Camera_Manager.ActiveCamera.Projection);
                         // WorldView is set here and not in the normal pass, so the MaskMap
                         // technique relies on it.
-                        effect.Parameters["WorldView"].SetValue(world * y.Camera_Manager.ActiveCamera.View);
+                        effect.Parameters["WorldView"].SetValue(world * screen.Camera_Manager.ActiveCamera.View);
                     }
                     
                     // Draw once per mesh, after every effect of that mesh has its parameters.
@@ -138,7 +138,7 @@ namespace PiratesAttack.PhysicObjects
             {
                 // Culling is turned off so faces are drawn from both sides; the state is not
                 // restored, so later draws inherit it.
-                y.Screen_Manager.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
+                screen.Screen_Manager.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                 // Look up the absolute bone transforms for this model.
                 if (boneTransforms == null || boneCount != model.Bones.Count)
                 {
@@ -174,10 +174,10 @@ namespace PiratesAttack.PhysicObjects
                             {
                                 if (mesh.Name.StartsWith("isla")) effect.Parameters["ambientColor"].SetValue(new Vector4(1.6f, 1.6f, 1.6f, 1.0f));
                                 else effect.Parameters["ambientColor"].SetValue(new Vector4(1.6f, 1.6f, 1.6f, 1.0f));
-                                effect.Parameters["LightPos1"].SetValue(y.Game_Manager.sun.sunPosition);
+                                effect.Parameters["LightPos1"].SetValue(screen.Game_Manager.sun.sunPosition);
                                 // Second light sits 500 units along +X from the sun, since
                                 // subtracting (-500,0,0) adds 500 to X.
-                                effect.Parameters["LightPos2"].SetValue(y.Game_Manager.sun.sunPosition - (new Vector3(-500, 0, 0)));
+                                effect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - (new Vector3(-500, 0, 0)));
                                 if (mesh.Name.StartsWith("isla"))
                                 {
                                     // Meshes named isla use the textured technique; all others use
@@ -252,7 +252,7 @@ namespace PiratesAttack.PhysicObjects
                 if (input.IsNewKeyPress(Keys.Space, controllingPlayer, out player) || input.IsNewButtonPress(Buttons.RightTrigger, controllingPlayer, out player))
                 {
                     HasCamera = false;
-                    (y as GameplayScreen).CannonSelected.SetCamara();
+                    (screen as GameplayScreen).CannonSelected.SetCamara();
                 }
             }
         }
@@ -262,9 +262,9 @@ namespace PiratesAttack.PhysicObjects
             // Angle grows by 5 degrees per elapsed millisecond; for example, a 16 ms frame adds 80
             // degrees.
             float cameraspeed = PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds * 5;
-            if (y.Camera_Manager.ActiveCamera is FirstPersonCamera)
+            if (screen.Camera_Manager.ActiveCamera is FirstPersonCamera)
             {
-                FirstPersonCamera fcamera = y.Camera_Manager.ActiveCamera as FirstPersonCamera;
+                FirstPersonCamera fcamera = screen.Camera_Manager.ActiveCamera as FirstPersonCamera;
                 if (fcamera != null)
                 {
                     anglecam += cameraspeed;
@@ -277,9 +277,9 @@ namespace PiratesAttack.PhysicObjects
                     fcamera.UpVector = Vector3.Up;
 
                     // The follow camera is kept in sync so switching to it does not jump.
-                    y.Camera_Manager["followCamera"].Position = fcamera.Position;
-                    y.Camera_Manager["followCamera"].Target = fcamera.Target;
-                    y.Camera_Manager["followCamera"].UpVector = fcamera.UpVector;
+                    screen.Camera_Manager["followCamera"].Position = fcamera.Position;
+                    screen.Camera_Manager["followCamera"].Target = fcamera.Target;
+                    screen.Camera_Manager["followCamera"].UpVector = fcamera.UpVector;
                 }
             }
         }
@@ -288,13 +288,13 @@ namespace PiratesAttack.PhysicObjects
         #region SetCamara
         public void SetCamara()
         {
-            (y as GameplayScreen).DesactivarCamaras();
+            (screen as GameplayScreen).DesactivarCamaras();
             // Ownership is set before the position update, because Update only moves the camera
             // while HasCamera is true.
             HasCamera = true;
-            BaseCamera camera = y.Camera_Manager.ActiveCamera;
+            BaseCamera camera = screen.Camera_Manager.ActiveCamera;
             //activar la camara en primera persona si no es la activa
-            if (!(y.Camera_Manager.ActiveCamera is FirstPersonCamera)) y.Camera_Manager.SetActiveCamera("fpCamera");
+            if (!(screen.Camera_Manager.ActiveCamera is FirstPersonCamera)) screen.Camera_Manager.SetActiveCamera("fpCamera");
             UpdateCameraPosition();
         }
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using PiratesAttack.Physics;
 using PiratesAttack.Screens;
 using JigLibX.Collision;
 using JigLibX.Physics;

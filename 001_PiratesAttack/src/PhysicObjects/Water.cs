@@ -15,7 +15,6 @@ using JigLibX.Math;
 using JigLibX.Collision;
 using PiratesAttackLibs.Bases;
 using JigLibX.Physics;
-using Avatar.Character;
 using Microsoft.Xna.Framework.Audio;
 
 namespace PiratesAttack.PhysicObjects
@@ -122,7 +121,7 @@ namespace PiratesAttack.PhysicObjects
 
             //Dibujar barcos
             for (int i = 0; i < Barcos.Count; ++i)
-                if (Barcos[i].State == ReusableObjectStates.actived)
+                if (Barcos[i].State == ReusableObjectStates.Activo)
                 {
                     // The clip plane is set only for this draw and cleared afterwards, so the
                     // ship's normal draw is not clipped.

@@ -147,8 +147,8 @@ namespace PiratesAttack.PhysicObjects
 
             // The window centre is the reference point: the cursor offset from it is this frame's
             // mouse movement.
-            int xMouse = (Screen.Screen_Manager.Game.Window.ClientBounds.Width / 2);
-            int yMouse = (Screen.Screen_Manager.Game.Window.ClientBounds.Height / 2);
+            int xMouse = (screen.Screen_Manager.Game.Window.ClientBounds.Width / 2);
+            int yMouse = (screen.Screen_Manager.Game.Window.ClientBounds.Height / 2);
 
 
             if ((Math.Abs(mouseState.X - xMouse) > 0))
@@ -167,9 +167,9 @@ namespace PiratesAttack.PhysicObjects
             // spinning.
             Mouse.SetPosition(xMouse, yMouse);
 
-            if (Screen.Camera_Manager.ActiveCamera is ThirdPersonCamera)
+            if (screen.Camera_Manager.ActiveCamera is ThirdPersonCamera)
             {
-                ThirdPersonCamera thirdPersonCamera = Screen.Camera_Manager.ActiveCamera as ThirdPersonCamera;
+                ThirdPersonCamera thirdPersonCamera = screen.Camera_Manager.ActiveCamera as ThirdPersonCamera;
 
                 if (thirdPersonCamera != null)
                 {
@@ -183,9 +183,9 @@ namespace PiratesAttack.PhysicObjects
                 }
 
             }
-            else if (Screen.Camera_Manager.ActiveCamera is FirstPersonCamera)
+            else if (screen.Camera_Manager.ActiveCamera is FirstPersonCamera)
             {
-                FirstPersonCamera firstPersonCamera = Screen.Camera_Manager.ActiveCamera as FirstPersonCamera;
+                FirstPersonCamera firstPersonCamera = screen.Camera_Manager.ActiveCamera as FirstPersonCamera;
 
                 if (firstPersonCamera != null)
                 {
@@ -312,7 +312,7 @@ namespace PiratesAttack.PhysicObjects
 
                 model.CopyAbsoluteBoneTransformsTo(boneTransforms);
 
-                BaseCamera activeCamera = Screen.Camera_Manager.ActiveCamera;
+                BaseCamera activeCamera = screen.Camera_Manager.ActiveCamera;
 
                 foreach (ModelMesh mesh in model.Meshes) //Aplicamos efectos
                 {

@@ -5,17 +5,14 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using PiratesAttackLibs.Base;
 using PiratesAttackLibs;
 using PiratesAttack.PhysicObjects;
 using JigLibX.Collision;
 using JigLibX.Geometry;
 using JigLibX.Math;
 using JigLibX.Physics;
-using JigLibX.Utils;
 
 #endregion
 
@@ -735,7 +732,7 @@ namespace PiratesAttack.Screens
                 foreach (BallProjectile bball in Game_Manager.BallBarcosProyectiles)
                 {
 
-                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     {
                         bball.Update(gameTime);
                         if (bball.FindCollision() != null)
@@ -746,7 +743,7 @@ namespace PiratesAttack.Screens
                 foreach (BallProjectile bball in Game_Manager.BallCannonsProyectiles)
                 {
 
-                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     {
                         bball.Update(gameTime);
                         if (bball.FindCollision() != null)
@@ -766,7 +763,7 @@ namespace PiratesAttack.Screens
                 foreach (Barco b in Game_Manager.Barcos)
                 {
 
-                    if (b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                    if (b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                         b.Update(gameTime);
 
                     // A fully destroyed boss is returned to the pool. hizocomprobacion tells the
@@ -1038,19 +1035,19 @@ namespace PiratesAttack.Screens
 
             foreach (Barco c in Game_Manager.Barcos)
             {
-                if(c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                if(c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                    c.Draw(gameTime);
             }
 
             foreach (BallProjectile bb in Game_Manager.BallBarcosProyectiles)
             {
-                if(bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                if(bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     bb.Draw(gameTime);
             }
 
             foreach (BallProjectile bb in Game_Manager.BallCannonsProyectiles)
             {
-                if (bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                if (bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     bb.Draw(gameTime);
             }
 
@@ -1099,7 +1096,7 @@ namespace PiratesAttack.Screens
 
                 foreach (Barco c in Game_Manager.Barcos)
                 {
-                    if (c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Active)
+                    if (c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     {
                         c.DrawSprites(gameTime);
                     }

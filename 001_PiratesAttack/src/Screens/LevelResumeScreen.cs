@@ -129,7 +129,7 @@ namespace PiratesAttack.Screens
         /// </summary>
         void GoMainMenuEntry_Selected(object sender, PlayerIndexEventArgs e)
         {
-            LoadingScreen.Load(Screen_Manager, false, playerIndex: null, GM: Game_Manager,Camera: Camera_Manager, screens: new GameScreen[]{
+            LoadingScreen.Load(Screen_Manager, false, controllingPlayer: null, gameM: Game_Manager,camaraM: Camera_Manager, screensToLoad: new GameScreen[]{
                                new BackgroundScreen(Game_Manager,Camera_Manager),
                                new MainMenuScreen(Game_Manager,Camera_Manager)});
         }
@@ -138,8 +138,8 @@ namespace PiratesAttack.Screens
         {
             // Builds a fresh GameplayScreen for the next level and passes true where both main
             // menu loads pass false.
-            LoadingScreen.Load(Screen_Manager, true, controllingPlayer, GM: Game_Manager, Camera: Camera_Manager,
-                               screens: new GameScreen[] { new GameplayScreen(Game_Manager, Camera_Manager)});
+            LoadingScreen.Load(Screen_Manager, true, controllingPlayer, gameM: Game_Manager, camaraM: Camera_Manager,
+                               screensToLoad: new GameScreen[] { new GameplayScreen(Game_Manager, Camera_Manager)});
         }
 
         /// <summary>
@@ -148,8 +148,8 @@ namespace PiratesAttack.Screens
         /// </summary>
         void ConfirmQuitMessageBoxAccepted()
         {
-            LoadingScreen.Load(Screen_Manager, false, controllingPlayer, GM: Game_Manager,Camera: Camera_Manager,
-                               screens: new GameScreen[] { new BackgroundScreen(Game_Manager, Camera_Manager),
+            LoadingScreen.Load(Screen_Manager, false, controllingPlayer, gameM: Game_Manager,camaraM: Camera_Manager,
+                               screensToLoad: new GameScreen[] { new BackgroundScreen(Game_Manager, Camera_Manager),
                                                            new MainMenuScreen(Game_Manager, Camera_Manager) });
         }
 

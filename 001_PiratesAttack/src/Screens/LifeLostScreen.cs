@@ -5,7 +5,6 @@
  * the life count to 3 and loads the main menu behind a background screen.
  */
 using System.Collections.Generic;
-using PiratesAttack.Helpers;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using PiratesAttack.PhysicObjects;
 using PiratesAttackLibs;
-using PiratesAttack.Screens.Level;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace PiratesAttack.Screens

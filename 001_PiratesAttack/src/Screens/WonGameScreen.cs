@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using PiratesAttack.Screens;
-using PiratesAttack.PadsMenus;
 #endregion
 namespace PiratesAttack.Screens
 {
