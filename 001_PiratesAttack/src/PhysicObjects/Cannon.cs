@@ -9,7 +9,7 @@ namespace PiratesAttack.PhysicObjects
     /// <summary>
     /// A cannon of the island. While it holds the camera the player turns it with A/D and raises
     /// it with W/S (or the left thumbstick) and fires with Space (or the right trigger); the
-    /// camera stays behind it, looking along the barrel. It has no body of its own.
+    /// camera stays behind it, looking where it aims. It has no body of its own.
     /// </summary>
     public class Cannon : PhysicObject
     {

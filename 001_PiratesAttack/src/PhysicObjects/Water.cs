@@ -40,7 +40,7 @@ namespace PiratesAttack.PhysicObjects
         {
             this.screen = screen;
             this.content = content;
-            Barcos = new List<Barco>((int)screen.Game_Manager.BarcosTotalNivel);
+            Barcos = screen.Game_Manager.Barcos;
       
 
             #region StaticObject waterBody
