@@ -258,6 +258,7 @@ namespace PiratesAttack.PhysicObjects
             State = ReusableObjectStates.Activo;                        
             this.body.Velocity = Vector3.Zero;
             body.Position = position;
+            trailEmitter = new ParticleEmitter(screen.Game_Manager.projectileTrailParticles, trailParticlesPerSecond, position);
             this.body.EnableBody();
         }
 

@@ -1217,6 +1217,10 @@ namespace PiratesAttack.PhysicObjects
             // en caso de ser el boss
             if (IsBoss)
             {
+                // A boss reused on a later level flies the flag of its new setting.
+                pathBandera = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/" + BossSetting.Bandera;
+                Bandera = (screen as GameplayScreen).Game_Manager.Content.Load<Texture2D>(pathBandera);
+
                 // Boss ships ignore collisions with every enemy cannonball that is in the pool at
                 // spawn time. Cannonballs created later are not excluded.
                 for (int i = 0; i < (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles.Count; i++)

@@ -84,9 +84,7 @@ namespace PiratesAttack.PhysicObjects
 
         public void SetCamara()
         {
-            GameplayScreen gameplay = screen as GameplayScreen;
-            gameplay.DesactivarCamaras();
-            gameplay.CannonSelected = this;
+            (screen as GameplayScreen).DesactivarCamaras();
             HasCamera = true;
             if (!(screen.Camera_Manager.ActiveCamera is FirstPersonCamera))
                 screen.Camera_Manager.SetActiveCamera("fpCamera");
