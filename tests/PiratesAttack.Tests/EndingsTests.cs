@@ -20,20 +20,6 @@ namespace PiratesAttack.Tests
     public class EndingsTests
     {
         static readonly Color Board = new Color(90, 70, 40);
-        static TimeSpan clock = TimeSpan.FromHours(1);
-
-        /// <summary>
-        /// Plays the screens for up to the given game seconds in 60 Hz steps without drawing,
-        /// stopping once the condition holds.
-        /// </summary>
-        static void Play(GameDriver d, double seconds, Func<bool> until = null)
-        {
-            for (int i = 0; i < seconds * 60 && (until == null || !until()); i++)
-            {
-                clock += TimeSpan.FromTicks(166667);
-                d.Screens.Update(new GameTime(clock, TimeSpan.FromTicks(166667)));
-            }
-        }
 
         static GameplayScreen StartLevel(GameDriver d, ushort level)
         {
@@ -57,8 +43,8 @@ namespace PiratesAttack.Tests
             ball.PonerenEstadoInicial(new Vector3(80, 8, 0));
             ball.Lanzar(new Vector3(-60, 0, 0));
             int vidas = d.Manager.CantidadVidasIsla;
-            Play(d, 3, () => d.Manager.CantidadVidasIsla != vidas);
-            Play(d, 0.3);
+            d.Play(3, () => d.Manager.CantidadVidasIsla != vidas);
+            d.Play(0.3);
         }
 
         [Fact]
@@ -85,7 +71,7 @@ namespace PiratesAttack.Tests
                 Assert.True(selected.HasCamera);
                 Assert.True(Vector3.Distance(level.Camera_Manager.ActiveCamera.Position, selected.Position) < 10);
                 TimeSpan left = gm.TiempoNivel;
-                Play(d, 1);
+                d.Play(1);
                 Assert.True(gm.TiempoNivel < left);
 
                 gm.VidaIsla = 5;
@@ -127,9 +113,9 @@ namespace PiratesAttack.Tests
                 GameManager gm = d.Manager;
                 gm.Score = 50;
                 gm.TiempoNivel = TimeSpan.FromSeconds(1);
-                Play(d, 0.9);
+                d.Play(0.9);
                 Assert.IsType<GameplayScreen>(d.Top);
-                Play(d, 0.2);
+                d.Play(0.2);
 
                 Assert.IsType<GameLostScreen>(d.Screens.GetScreens().Single());
                 Assert.Equal(1, gm.NivelActual);
@@ -145,7 +131,7 @@ namespace PiratesAttack.Tests
                 StartLevel(d, 1);
                 GameManager gm = d.Manager;
                 gm.BarcosCreados = gm.BarcosDestruidos = (int)gm.BarcosTotalNivel;
-                Play(d, 0.5);
+                d.Play(0.5);
 
                 LevelResumeScreen resume = Assert.IsType<LevelResumeScreen>(d.Screens.GetScreens().Single());
                 Assert.Equal(2, gm.NivelActual);
@@ -178,9 +164,9 @@ namespace PiratesAttack.Tests
             Barco boss = gm.Barcos.Single(b => b.IsBoss);
             Assert.Equal(gm.NivelActual, boss.BossSetting.SalidaNivel);
             gm.BarcosCreados = gm.BarcosDestruidos = (int)gm.BarcosTotalNivel;
-            Play(d, 1.9);
+            d.Play(1.9);
             Assert.Equal(ReusableObjectStates.Inactivo, boss.State);
-            Play(d, 0.2);
+            d.Play(0.2);
             Assert.Equal(ReusableObjectStates.Activo, boss.State);
             return boss;
         }
@@ -194,13 +180,13 @@ namespace PiratesAttack.Tests
             Assert.True(cannon.HasCamera);
             Vector3 target = cannon.Position + cannon.Orientation.Forward * 28 - new Vector3(0, 0, 4);
             ship.PhysicsBody.Position = new Vector3(target.X, ship.PhysicsBody.Position.Y, target.Z);
-            Play(d, 0.02);
+            d.Play(0.02);
         }
 
         static void OneShotSinks(GameDriver d, Barco ship)
         {
             d.Press(Keys.Space);
-            Play(d, 1, () => ship.ModoDestruccion);
+            d.Play(1, () => ship.ModoDestruccion);
             Assert.True(ship.ModoDestruccion);
         }
 
@@ -214,7 +200,7 @@ namespace PiratesAttack.Tests
                 // One hit will sink this boss.
                 gm.BarcosBossSettings.Single(b => b.SalidaNivel == 2).Vida = 10;
                 Barco boss = BossSailsIn(d);
-                Play(d, 60, () => gm.screenSprites.PiratesAlert);
+                d.Play(60, () => gm.screenSprites.PiratesAlert);
                 // The boss flag (a dark sheet) instead of the red alert.
                 Assert.Equal(new Color(30, 30, 30), d.Pixel(200, 260));
 
@@ -238,7 +224,7 @@ namespace PiratesAttack.Tests
                 Assert.True(differ > 50, differ + " pixels of the name");
 
                 OneShotSinks(d, boss);
-                Play(d, 15, () => !(d.Top is GameplayScreen));
+                d.Play(15, () => !(d.Top is GameplayScreen));
                 Assert.IsType<LevelResumeScreen>(d.Top);
                 Assert.Equal(3, gm.NivelActual);
 
@@ -264,14 +250,14 @@ namespace PiratesAttack.Tests
                 gm.BarcosBossSettings.Single(b => b.SalidaNivel == 9).Vida = 10;
                 Barco boss = BossSailsIn(d);
                 Assert.Equal("Commodore Taylor-Wong", boss.BossSetting.NombreCapitan);
-                Play(d, 60, () => gm.screenSprites.PiratesAlert);
+                d.Play(60, () => gm.screenSprites.PiratesAlert);
                 Texture2D flag = (Texture2D)typeof(ScreenSprites).GetField("BanderaCapitan",
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gm.screenSprites);
                 Assert.EndsWith("Boss4", flag.Name);
 
                 InFrontOfTheCannon(d, boss);
                 OneShotSinks(d, boss);
-                Play(d, 15, () => !(d.Top is GameplayScreen));
+                d.Play(15, () => !(d.Top is GameplayScreen));
                 Assert.Equal(new[] { typeof(GameplayScreen), typeof(WonGameScreen) },
                     d.Screens.GetScreens().Select(s => s.GetType()));
                 d.Run(0.3);
@@ -303,36 +289,36 @@ namespace PiratesAttack.Tests
                 gm.screenSprites.bonustextGo = numbers[3];
                 foreach (Color number in colours)
                 {
-                    Play(d, 2.1);
+                    d.Play(2.1);
                     Assert.Equal(number, d.Pixel(640, 360));
                     Assert.Equal(TimeSpan.FromSeconds(80), gm.TiempoNivel);
                 }
                 // Then the 80-second clock starts.
-                Play(d, 2.5);
+                d.Play(2.5);
                 Assert.True(gm.StartTiempo);
                 Assert.InRange(gm.TiempoNivel.TotalSeconds, 79, 79.9);
                 Assert.NotEqual(colours[3], d.Pixel(640, 360));
 
                 Barco ship = gm.Barcos.First(b => b.State == ReusableObjectStates.Activo);
                 Vector3 p0 = ship.PhysicsBody.Position;
-                Play(d, 2);
+                d.Play(2);
                 Vector3 p1 = ship.PhysicsBody.Position;
-                Play(d, 2);
+                d.Play(2);
                 Vector3 p2 = ship.PhysicsBody.Position;
                 Assert.True(Vector3.Cross(p1 - p0, p2 - p0).Length() < 0.01f * (p2 - p0).LengthSquared());
                 Assert.True(p2.Z - p0.Z > 50);
 
                 InFrontOfTheCannon(d, ship);
                 OneShotSinks(d, ship);
-                Play(d, 10, () => ship.State == ReusableObjectStates.Inactivo);
+                d.Play(10, () => ship.State == ReusableObjectStates.Inactivo);
                 Assert.Equal(ReusableObjectStates.Inactivo, ship.State);
 
                 // The clock ends before the last ship is sent: neither lost nor won yet.
                 gm.BarcosCreados = (int)gm.BarcosTotalNivel - 1;
                 gm.TiempoNivel = TimeSpan.FromSeconds(0.5);
-                Play(d, 1);
+                d.Play(1);
                 Assert.IsType<GameplayScreen>(d.Top);
-                Play(d, 10, () => !(d.Top is GameplayScreen));
+                d.Play(10, () => !(d.Top is GameplayScreen));
                 Assert.IsType<LevelResumeScreen>(d.Top);
                 Assert.Equal(4, gm.NivelActual);
             }

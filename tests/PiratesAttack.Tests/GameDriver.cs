@@ -66,6 +66,24 @@ namespace PiratesAttack.Tests
             while (clock.Elapsed.TotalSeconds < seconds);
         }
 
+        static readonly TimeSpan Step = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+        static readonly MethodInfo update = typeof(Game).GetMethod("Update", BindingFlags.Instance | BindingFlags.NonPublic);
+        TimeSpan clock;
+
+        /// <summary>
+        /// Game seconds of play in 60 Hz steps of the game's Update, without drawing; with a
+        /// condition, until it holds, failing after those seconds.
+        /// </summary>
+        public void Play(double seconds, Func<bool> until = null)
+        {
+            for (int i = 0; until == null ? i < seconds * 60 : !until(); i++)
+            {
+                Assert.True(i < seconds * 60, "timed out");
+                clock += Step;
+                update.Invoke(Game, new object[] { new GameTime(clock, Step) });
+            }
+        }
+
         /// <summary>
         /// Runs frames until the condition holds, or fails after the time limit.
         /// </summary>

@@ -22,23 +22,6 @@ namespace PiratesAttack.Tests
     [Collection("Game")]
     public class GameplayTests
     {
-        static readonly TimeSpan Step = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-        static readonly MethodInfo update = typeof(Game).GetMethod("Update", BindingFlags.Instance | BindingFlags.NonPublic);
-        static TimeSpan clock;
-
-        /// <summary>
-        /// Game seconds of play; with a condition, until it holds, failing after those seconds.
-        /// </summary>
-        static void Play(GameDriver d, double seconds, Func<bool> until = null)
-        {
-            for (int i = 0; until == null ? i < seconds * 60 : !until(); i++)
-            {
-                Assert.True(i < seconds * 60, "timed out");
-                clock += Step;
-                update.Invoke(d.Game, new object[] { new GameTime(clock, Step) });
-            }
-        }
-
         static void Send(GameDriver d, params Keys[] keys)
         {
             InputState input = new InputState();
@@ -54,7 +37,7 @@ namespace PiratesAttack.Tests
             for (int i = 0; i < seconds * 60; i++)
             {
                 Send(d, keys);
-                Play(d, 1 / 60.0);
+                d.Play(1 / 60.0);
             }
         }
 
@@ -67,7 +50,7 @@ namespace PiratesAttack.Tests
             foreach (GameScreen screen in d.Screens.GetScreens())
                 d.Screens.RemoveScreen(screen);
             d.Screens.AddScreen(level, PlayerIndex.One);
-            Play(d, 0.1);
+            d.Play(0.1);
             return level;
         }
 
@@ -108,18 +91,18 @@ namespace PiratesAttack.Tests
                 Assert.True(level.terreno.HasCamera);
 
                 // A ship every 5 s, two of the level's four at a time (BarcosSession).
-                Play(d, 6, () => gm.BarcosCreados == 1);
-                Play(d, 5.1);
+                d.Play(6, () => gm.BarcosCreados == 1);
+                d.Play(5.1);
                 Assert.Equal(1, gm.BarcosCreados);
-                Play(d, 0.2);
+                d.Play(0.2);
                 Assert.Equal(2, gm.BarcosCreados);
-                Play(d, 10);
+                d.Play(10);
                 Assert.Equal(2, gm.BarcosCreados);
 
                 // The spawn angles are random: the first ship starts again 200 east, ahead of the other.
                 Barco ship = gm.Barcos[0];
                 ship.PonerenEstadoInicial(new Vector3(200, 0, 0));
-                Play(d, 20, () => gm.screenSprites.PiratesAlert);
+                d.Play(20, () => gm.screenSprites.PiratesAlert);
                 Vector3 at = ship.PhysicsBody.Position;
                 Assert.InRange(new Vector2(at.X, at.Z).Length(), gm.DistBarcosAtaque - 2, gm.DistBarcosAtaque);
                 // It sails bow first (its Left) at the island; the alert gives the cannon the view.
@@ -127,9 +110,9 @@ namespace PiratesAttack.Tests
                 Assert.True(level.Cannons[0].HasCamera);
 
                 // It fires, 5 off the island's health a hit, and comes round broadside.
-                Play(d, 40, () => gm.VidaIsla < 100);
+                d.Play(40, () => gm.VidaIsla < 100);
                 Assert.Equal(95, gm.VidaIsla);
-                Play(d, 40, () => Math.Abs(Vector3.Dot(ship.PhysicsBody.Orientation.Forward,
+                d.Play(40, () => Math.Abs(Vector3.Dot(ship.PhysicsBody.Orientation.Forward,
                     Vector3.Normalize(ship.PhysicsBody.Position * new Vector3(1, 0, 1)))) > 0.98f);
             }
         }
@@ -157,33 +140,33 @@ namespace PiratesAttack.Tests
                 ship.PonerenEstadoInicial(cannon.Position * new Vector3(1, 0, 1) + aim * 60);
 
                 Send(d, Keys.Space);
-                Play(d, 0.1);
+                d.Play(0.1);
                 // The smoke trail leaves the muzzle with the ball, no puff from where a ball was last.
                 Assert.NotEmpty(Velocities(gm.projectileTrailParticles));
                 Assert.All(Velocities(gm.projectileTrailParticles), v => Assert.InRange(v.Length(), 0, 7));
                 Assert.False(ready());
-                Play(d, 2, () => Vida(ship) < 20);
+                d.Play(2, () => Vida(ship) < 20);
                 Assert.Equal(20 - gm.CannonSetBuyiedActual.Destruccion, Vida(ship));
                 Assert.False(ship.ModoDestruccion);
 
-                Play(d, 4.9);
+                d.Play(4.9);
                 Assert.True(ready());
                 Send(d, Keys.Space);
-                Play(d, 2, () => ship.ModoDestruccion);
+                d.Play(2, () => ship.ModoDestruccion);
                 // At 0 it breaks into its three pieces, the explosion flies and the sinking ship
                 // takes the camera; gold and score go up by 10 with the chest.
                 Assert.Equal(3, ship.bodys.Count(b => b.IsBodyEnabled));
                 Assert.NotEmpty(Velocities(gm.explosionParticles));
                 Assert.True(ship.HasCamera && !cannon.HasCamera);
                 Assert.True(gm.screenSprites.PlayAnimCofre);
-                Play(d, 0.9);
+                d.Play(0.9);
                 Assert.All(ship.bodys, b => Assert.True(b.IsBodyEnabled && b.Position.Y > -2));
                 Assert.NotEmpty(Velocities(gm.smokePlumeParticles));
-                Play(d, 10, () => ship.State == ReusableObjectStates.Inactivo);
+                d.Play(10, () => ship.State == ReusableObjectStates.Inactivo);
                 Assert.All(ship.bodys, b => Assert.True(!b.IsBodyEnabled && b.Position.Y <= -7));
                 Assert.Equal(1, gm.BarcosDestruidos);
                 Assert.True(cannon.HasCamera);
-                Play(d, 1);
+                d.Play(1);
                 Assert.Equal(10, gm.Oro);
                 Assert.Equal(10, gm.Score);
             }
@@ -213,16 +196,16 @@ namespace PiratesAttack.Tests
                 Hold(d, 2, Keys.A, Keys.W);
                 fire(75, 30);
                 // GameplayScreen updates the cannons twice a frame; the 5 s reload still takes 5 s.
-                Play(d, 4.9);
+                d.Play(4.9);
                 int flying = Flying(gm);
                 Send(d, Keys.Space);
                 Assert.Equal(flying, Flying(gm));
-                Play(d, 0.2);
+                d.Play(0.2);
                 Hold(d, 4, Keys.D, Keys.S);
                 fire(-75, -5);
 
                 gm.CannonSetBuyiedActual = gm.CannonsSettings[2];
-                Play(d, 5.1);
+                d.Play(5.1);
                 flying = Flying(gm);
                 Send(d, Keys.Space);
                 Assert.Equal(flying + 2, Flying(gm));
@@ -243,13 +226,13 @@ namespace PiratesAttack.Tests
                 // The level opens on the terrain's camera, going round the island.
                 Assert.True(level.terreno.HasCamera);
                 Vector3 from = cameras.ActiveCamera.Position;
-                Play(d, 1);
+                d.Play(1);
                 Assert.NotEqual(from, cameras.ActiveCamera.Position);
                 Assert.Equal(Math.Sqrt(30 * 30 + 80 * 80), (cameras.ActiveCamera.Position - cameras.ActiveCamera.Target).Length(), 2);
 
                 // Space: the selected cannon's camera, behind and over it, looking along its aim.
                 Send(d, Keys.Space);
-                Play(d, 0.1);
+                d.Play(0.1);
                 Assert.True(cannon.HasCamera && !level.terreno.HasCamera);
                 Assert.True(Vector3.Distance(cannon.Position - front * 5 + Vector3.Up * 3.6f, cameras.ActiveCamera.Position) < 0.01f);
                 Assert.True(Vector3.Dot(Vector3.Normalize(cameras.ActiveCamera.Target - cameras.ActiveCamera.Position), front) > 0.99f);
@@ -305,7 +288,7 @@ namespace PiratesAttack.Tests
                 gm.BarcosCreados = 4;
                 gm.Barcos[0].PonerenEstadoInicial(new Vector3(150, 0, 0));
                 Send(d, Keys.Space);
-                Play(d, 0.1);
+                d.Play(0.1);
                 Color[] frame = d.Draw();
                 Assert.NotNull(Mark(frame, CannonMark));
                 Assert.NotNull(Mark(frame, ShipMark));
@@ -315,7 +298,7 @@ namespace PiratesAttack.Tests
 
                 // Right preselects the previous cannon in the ring, from 0 round to 2.
                 Send(d, Keys.Right);
-                Play(d, 0.1);
+                d.Play(0.1);
                 Vector2 preselected = Mark(d.Draw(), PreselectedMark).Value;
                 Assert.True(preselected.X < selected.X && preselected.Y > selected.Y);
 
@@ -324,7 +307,7 @@ namespace PiratesAttack.Tests
                 List<Vector3> way = settings.GrafoCaminosXcannons.GetShortWay(0, 2, settings.DefensaPositions);
                 float[] nearest = way.Select(p => float.MaxValue).ToArray();
                 Send(d, Keys.Enter);
-                Play(d, 30, () =>
+                d.Play(30, () =>
                 {
                     if (!gm.jugador.HasCamera)
                         return true;
@@ -335,7 +318,7 @@ namespace PiratesAttack.Tests
                 });
                 Assert.All(nearest, n => Assert.InRange(n, 0, 2.5f));
                 Assert.True(level.Cannons[2].HasCamera && !level.Cannons[0].HasCamera);
-                Play(d, 0.1);
+                d.Play(0.1);
                 Assert.True(Vector2.Distance(Mark(d.Draw(), SelectedMark).Value, preselected) < 16);
             }
         }
