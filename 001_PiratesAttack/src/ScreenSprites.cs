@@ -451,11 +451,11 @@ namespace PiratesAttack
                 // All countdown images are centred using the size of bonustext1, so they are
                 // assumed to share its dimensions.
                 if (CountPasosStartBonus == 1)
-                    screen.Screen_Manager.SpriteBatch.Draw(bonustext3, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
+                    screen.Screen_Manager.SpriteBatch.Draw(bonustext1, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
                 if (CountPasosStartBonus == 2)
                     screen.Screen_Manager.SpriteBatch.Draw(bonustext2, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
                 if (CountPasosStartBonus == 3)
-                    screen.Screen_Manager.SpriteBatch.Draw(bonustext1, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
+                    screen.Screen_Manager.SpriteBatch.Draw(bonustext3, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
                 if (CountPasosStartBonus == 4)
                     screen.Screen_Manager.SpriteBatch.Draw(bonustextGo, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width / 2 - bonustext1.Width / 2, screen.Screen_Manager.GraphicsDevice.Viewport.Height / 2 - bonustext1.Height / 2), Color.White);
 

@@ -268,7 +268,7 @@ namespace PiratesAttack.Tests
         }
 
         [Fact]
-        public void BonusLevelCountsDown321GoThenShipsCrossAndSinkAtOneHitUntilTheClockEndsWithAllSent()
+        public void BonusLevelCounts123GoThenShipsCrossAndSinkAtOneHitUntilTheClockEndsWithAllSent()
         {
             using (GameDriver d = new GameDriver())
             {
@@ -283,9 +283,9 @@ namespace PiratesAttack.Tests
                     t.SetData(Enumerable.Repeat(c, 256 * 256).ToArray());
                     return t;
                 }).ToArray();
-                gm.screenSprites.bonustext3 = numbers[0];
+                gm.screenSprites.bonustext1 = numbers[0];
                 gm.screenSprites.bonustext2 = numbers[1];
-                gm.screenSprites.bonustext1 = numbers[2];
+                gm.screenSprites.bonustext3 = numbers[2];
                 gm.screenSprites.bonustextGo = numbers[3];
                 foreach (Color number in colours)
                 {
