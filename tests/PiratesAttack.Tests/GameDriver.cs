@@ -22,17 +22,11 @@ namespace PiratesAttack.Tests
     /// </summary>
     sealed class GameDriver : IDisposable
     {
-        public readonly PiratesAttackGame Game;
+        public readonly PiratesAttackGame Game = new PiratesAttackGame();
         public readonly ScreenManager Screens;
 
         public GameDriver()
         {
-            // MonoGame's game thread is the first thread that used it; xunit may run each test on
-            // another, whose own GPU calls would then wait for themselves in Threading's queue.
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-                .GetField("_mainThreadId", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, Environment.CurrentManagedThreadId);
-            Game = new PiratesAttackGame();
             Frame();
             Screens = Game.Components.OfType<ScreenManager>().Single();
         }
