@@ -211,13 +211,12 @@ namespace PiratesAttackLibs
         public List<Vector3> GetShortWay(int origen, int destino, List<Vector3> cannonsPosiciones)
         {
             // Repeatedly asks for a new cannon chain, each search skipping chains already found,
-            // until a search yields only the origin.
+            // until a search finds no new chain to the destination.
             List<List<int>> caminosFinalesPosibles = new List<List<int>>();
             while (true)
             {
                 List<int> CannonsCamino = new List<int>();
-                GetCannonsWay(origen, destino, ref CannonsCamino, caminosFinalesPosibles);
-                if (CannonsCamino.Count > 1)
+                if (GetCannonsWay(origen, destino, ref CannonsCamino, caminosFinalesPosibles))
                 {
                     caminosFinalesPosibles.Add(CannonsCamino);
                 }
@@ -298,6 +297,7 @@ namespace PiratesAttackLibs
                             found = GetCannonsWay(i, destino, ref camino, caminosencontrados);
                             if (found)//acabar con ciclo si se ecnontro el camino final
                                 break;
+                            camino.Remove(i); //sin salida al destino, quitar
                         }
                     }
 
@@ -323,16 +323,16 @@ namespace PiratesAttackLibs
                     //comprobar si hasta donde va la coincidencia son equivalentes
                     for (int i = 1; i < cannons.Count; i++)
                     {
-                        // Reads camino[i] before checking its length, so camino needs at least as
-                        // many entries as each stored chain compared.
-                        if ((camino[i] != cannons[i]) && camino.Count < i)
+                        // Only a chain equal to a stored one in every cannon is a repeat; one that
+                        // merely starts like it may still go on to another route.
+                        if (camino.Count == cannons.Count && camino[i] == cannons[i])
                         {
+                            if (i == cannons.Count - 1)
+                                encontrado = true;//hay coincidencia hasta el final
                             continue;
                         }
                         else
                         {
-                            if (camino[i] == cannons[i])
-                                encontrado = true;//hay coincidencia hasta aki
                             break;
                         }
                     }

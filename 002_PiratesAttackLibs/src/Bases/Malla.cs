@@ -121,11 +121,13 @@ namespace PiratesAttackLibs.Bases
 
             int vertexId = 0;
 
-            for (float z = -heigth; z <= heigth; z += halfHeight)
+            for (int j = 0; j < this.vertexCountH; j++)
             {
+                float z = -heigth + j * halfHeight;
                 u = 0.0f;
-                for (float x = -width; x <= width; x += halfWidth)
+                for (int i = 0; i < this.vertexCountW; i++)
                 {
+                    float x = -width + i * halfWidth;
                     // Transforming here bakes translation, rotation and scale into the stored
                     // positions.
                     this.Vertices[vertexId].Position = Vector3.Transform(new Vector3(x, 0.0f, z), transformaciones.Matrix);
@@ -171,8 +173,10 @@ namespace PiratesAttackLibs.Bases
         public void GenerateMallaNormals()
         {
             // Each face normal is added to its three corners and the final pass normalizes the
-            // sums, so a vertex shared by several faces gets their averaged direction; summing
-            // from zero relies on GenerateMallaVertices allocating a fresh array.
+            // sums, so a vertex shared by several faces gets their averaged direction; the sums
+            // start from zero, so calling it again after vertices move gives fresh normals.
+            for (int i = 0; i < Vertices.Length; i++)
+                Vertices[i].Normal = Vector3.Zero;
             for (int i = 0; i < Indices.Length; i += 3)
             {
                 Vector3 index;

@@ -80,9 +80,9 @@ namespace PiratesAttackLibs.Bases {
     float currentAngle, float turnSpeed)
     {
         float xd, angle;
-        // Only vectors longer than one are normalized; shorter ones are used as given.
-        if (!(vdir1.Length() <= 1)) vdir1.Normalize();
-        if (!(vdir2.Length() <= 1)) vdir2.Normalize();
+        // Both are normalized whatever their length, so the dot product is the cosine.
+        vdir1.Normalize();
+        vdir2.Normalize();
         xd = Vector3.Dot(vdir1, vdir2);
         // Clamping keeps rounding from pushing the dot product just past ±1, where Acos would
         // return NaN.
@@ -100,8 +100,8 @@ namespace PiratesAttackLibs.Bases {
         public static float GetAngle(Vector3 vdir1, Vector3 vdir2)
     {
         float xd, angle;
-        if (!(vdir1.Length() <= 1)) vdir1.Normalize();
-        if (!(vdir2.Length() <= 1)) vdir2.Normalize();
+        vdir1.Normalize();
+        vdir2.Normalize();
         // Example: (1,0,0) and (0,1,0) give dot 0 and an angle of pi/2; the result lies in [0, pi]
         // and carries no sign, so it cannot tell left from right.
         xd = Vector3.Dot(vdir1, vdir2);
@@ -121,8 +121,8 @@ namespace PiratesAttackLibs.Bases {
         public static float GetAngle(Vector2 vdir1, Vector2 vdir2)
         {
             float xd, angle;
-            if (!(vdir1.Length() <= 1)) vdir1.Normalize();
-            if (!(vdir2.Length() <= 1)) vdir2.Normalize();
+            vdir1.Normalize();
+            vdir2.Normalize();
             // Same computation as the Vector3 overload, in two dimensions.
             xd = Vector2.Dot(vdir1, vdir2);
             xd = MathHelper.Clamp(xd, -1, 1);
