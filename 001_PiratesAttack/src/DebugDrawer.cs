@@ -47,12 +47,15 @@ namespace PiratesAttack
         //Draw it all to the screen.
         public override void Draw(GameTime gameTime)
         {
-            // If nothing is queued or the component is disabled, Draw returns early and the list
-            // is left as it is.
+            // If nothing is queued or the component is disabled, Draw returns early; the shapes
+            // queued this frame are dropped all the same.
             bool shouldDraw = (vertexData.Count != 0 && Enabled);
 
             if(!shouldDraw)
+            {
+                vertexData.Clear();
                 return;
+            }
 
             PiratesAttackGame game = Game as PiratesAttackGame;
             basicEffect.AmbientLightColor = Vector3.One;
@@ -110,8 +113,11 @@ namespace PiratesAttack
             // 5 vertices and 4 edges.
             DrawShape(shape, color);
 
-            Vector3 v = shape[0];
-            this.vertexData.Add(new VertexPositionColor(v, color));
+            if (closed)
+            {
+                Vector3 v = shape[0];
+                this.vertexData.Add(new VertexPositionColor(v, color));
+            }
         }
 
         /// <summary>
@@ -159,8 +165,11 @@ namespace PiratesAttack
             // Closing repeats the first vertex together with its original color.
             DrawShape(shape);
 
-            VertexPositionColor v = shape[0];
-            this.vertexData.Add(v);
+            if (closed)
+            {
+                VertexPositionColor v = shape[0];
+                this.vertexData.Add(v);
+            }
         }
     }
 }

@@ -65,6 +65,7 @@ namespace PiratesAttack
             posiciones.Clear();
             randoms.Clear();
             billboards.Clear();
+            effect.Dispose();
         }
         /// <summary>
         /// Asignamos las posiciones en las que se van a situar las caras
@@ -118,7 +119,7 @@ namespace PiratesAttack
                     // vertical while facing the camera.
                     Matrix matrix = Matrix.CreateConstrainedBillboard(bb.Traslation, position, Vector3.Up, Vector3.Normalize(target - position), null);
 
-                    Vector3 normalRotada = Vector3.Transform(normal, matrix);
+                    Vector3 normalRotada = Vector3.TransformNormal(normal, matrix);
                     // verticesbasicos keeps the unrotated corners so that Update can re-rotate
                     // them each frame. Vertices go in the order top-right, top-left, bottom-left,
                     // bottom-right, with matching texture coordinates.
@@ -180,7 +181,7 @@ namespace PiratesAttack
                     int i = 0;
                     Matrix matrix = Matrix.CreateConstrainedBillboard(bb.Traslation, ActiveCamera.Position, Vector3.Up, Vector3.Normalize(ActiveCamera.Target - ActiveCamera.Position), null);
 
-                    Vector3 normalRotada = Vector3.Transform(normal, matrix);
+                    Vector3 normalRotada = Vector3.TransformNormal(normal, matrix);
 
                     bb.vertices[i].Position = Vector3.Transform(bb.verticesbasicos[i], matrix);
                     bb.vertices[i++].Normal = normalRotada;

@@ -156,7 +156,7 @@ namespace PiratesAttack
         }
         /// <summary>
         /// Empty paths are ignored. The caller's list is kept and changed in place, raised 2.5
-        /// units, and then gets the camera position prepended.
+        /// units, and then gets the camera position prepended, where the player starts.
         /// </summary>
         public void SetTrayecto(Cannon cannondestino, List<Vector3> trayecto)
         {
@@ -168,8 +168,9 @@ namespace PiratesAttack
                 {
                     _Trayecto[i] = _Trayecto[i] + Vector3.Up * 2.5f;
                 }
-                _PosicionActual = _Trayecto[0];
                 HasCamera = true;
+                // The camera position that HasCamera put first is where the walk starts.
+                _PosicionActual = _Trayecto[0];
             }
           
           

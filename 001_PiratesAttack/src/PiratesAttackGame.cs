@@ -157,17 +157,20 @@ namespace PiratesAttack
         {
             get
             {
-                return elapsedTimeThisFrameInMs / 1000.0f;
+                return elapsedTimeThisFrameInMs;
             }
         }
         protected override void Update(GameTime gameTime)
         {
             // Ticks over ticks per second gives seconds, not milliseconds; a 16.7 ms frame stores
-            // about 0.0167.
+            // about 0.0167, which MoveFactorPerSecond hands on as it is.
             elapsedTimeThisFrameInMs = gameTime.ElapsedGameTime.Ticks / (float)TimeSpan.TicksPerSecond;
             //Inside a game loop , this will be used for updating the time elapsed while rendering the current frame.
             if (elapsedTimeThisFrameInMs <= 0) elapsedTimeThisFrameInMs = 0.001f;
 
+            // The sound engine and the game's own cues are refreshed every frame.
+            audioEngine.Update();
+            gameManager.Update(gameTime);
             base.Update(gameTime);
 
         }

@@ -21,8 +21,8 @@ namespace PiratesAttack
 
         public Vector3 PositionTransf
         {
-            // The transformed position is calculated on each read. The view matrix below uses the
-            // untransformed Position and Target.
+            // The transformed position is calculated on each read; the view matrix below is built
+            // from it and TargetTransf.
             get { return Vector3.Transform(Position,Transformaciones.Matrix); }
         }
 
@@ -87,7 +87,7 @@ namespace PiratesAttack
         /// </summary>
         protected override void UpdateView()
         {
-            viewMatrix = Matrix.CreateLookAt(Position, Target, UpVector);
+            viewMatrix = Matrix.CreateLookAt(PositionTransf, TargetTransf, UpVector);
 
             needUpdateView = false;
             // A new view makes the frustum stale, so it is flagged to be recomputed.

@@ -185,24 +185,26 @@ namespace PiratesAttack
         /// <summary>
         /// Gold is paid out in tenths while the chest plays. When the animation ends, Update sets
         /// Oro to oldoro + cantidadoro, so any rounding from the division is corrected. For
-        /// example, 95 gold adds 9 per payout and then snaps to the exact total.
+        /// example, 95 gold adds 9 per payout and then snaps to the exact total. Gold that comes
+        /// while a chest still pays out is added to that chest's total.
         /// </summary>
         public void EntrarOro(int cantidadoro)
         {
             screen.Game_Manager.PlaySound("Coins Added");
+            oldoro = PlayAnimCofre ? oldoro + orovalortotalanimada : screen.Game_Manager.Oro;
             PlayAnimCofre = true;
-            oldoro = screen.Game_Manager.Oro;
             orovalortotalanimada = cantidadoro;
             orovalorincanimada = cantidadoro / 10;
         }
 
         /// <summary>
         /// Score climbs by 1 every 40 ms until it reaches oldscore + score. A score of 0 still runs
-        /// one tick, because the check only happens after the first increment.
+        /// one tick, because the check only happens after the first increment. A score that comes
+        /// while one still counts up is added to that one's total.
         /// </summary>
         internal void EntrarScore(int score)
         {
-            oldscore = screen.Game_Manager.Score;
+            oldscore = scorevalorincanimada > 0 ? oldscore + scorevalortotalanimada : screen.Game_Manager.Score;
             scorevalortotalanimada = score;
             scorevalorincanimada = 1;
         }
@@ -256,8 +258,8 @@ namespace PiratesAttack
 
         /// <summary>
         /// Maps elapsed reload time to a frame on an 8-column grid. For example, with 40 per frame,
-        /// time 200 gives div 5 and div3 0.625, so row 1 minus 1 gives row 0, and column 5. Past
-        /// the reload time, the gauge shows the loaded frame.
+        /// time 200 gives div 5 and div3 0.625, so row 0 and column 5. From the reload time on,
+        /// the gauge shows the loaded frame.
         /// </summary>
         public void ActualizarVistaCannon(float tiempocannonActual)
         {
@@ -265,7 +267,7 @@ namespace PiratesAttack
 
           
 
-            if (salto > screen.Game_Manager.TiempoCannonLoad)
+            if (salto >= screen.Game_Manager.TiempoCannonLoad)
             {
                 saltoscannonloadxc = 5;
                 saltoscannonloadyf = 4;
@@ -282,13 +284,8 @@ namespace PiratesAttack
 
                 float div3 = (div / columnsiCLoad);
 
-                // A partial row rounds up, and the decrement below turns that into a 0-based row
-                // index. An exact multiple therefore lands on the previous row.
-                if (div3 > div2) saltoscannonloadyf++;
-
+                // The whole rows done give the 0-based row, the part of a row the column.
                 saltoscannonloadxc = (int)((div3 - div2) / (1f / columnsiCLoad));
-
-                saltoscannonloadyf--;
 
                 // Frames past column 5 of the last row are clamped to the loaded frame.
                 if (saltoscannonloadyf > 3 && saltoscannonloadxc>4)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using PiratesAttack.Particle3D;
@@ -169,6 +170,16 @@ namespace PiratesAttack.Tests
                 d.Play(1);
                 Assert.Equal(10, gm.Oro);
                 Assert.Equal(10, gm.Score);
+
+                // Gold and score that come while the last still count up are added to it.
+                gm.screenSprites.EntrarOro(10);
+                gm.screenSprites.EntrarScore(10);
+                d.Play(0.3);
+                gm.screenSprites.EntrarOro(10);
+                gm.screenSprites.EntrarScore(10);
+                d.Play(3);
+                Assert.Equal(30, gm.Oro);
+                Assert.Equal(30, gm.Score);
             }
         }
 
@@ -195,8 +206,9 @@ namespace PiratesAttack.Tests
 
                 Hold(d, 2, Keys.A, Keys.W);
                 fire(75, 30);
-                // GameplayScreen updates the cannons twice a frame; the 5 s reload still takes 5 s.
+                // GameplayScreen updates each cannon once a frame: the 5 s reload takes 5 s.
                 d.Play(4.9);
+                Assert.Equal(1 / 60f, PiratesAttackGame.MoveFactorPerSecond, 4);
                 int flying = Flying(gm);
                 Send(d, Keys.Space);
                 Assert.Equal(flying, Flying(gm));
@@ -209,6 +221,17 @@ namespace PiratesAttack.Tests
                 flying = Flying(gm);
                 Send(d, Keys.Space);
                 Assert.Equal(flying + 2, Flying(gm));
+
+                // Two double shots land within one explosion's life, and all four explosions show.
+                gm.CannonSetBuyiedActual.TiempoCarga = 1;
+                d.Play(1.1);
+                Send(d, Keys.Space);
+                Cue shot = ((List<Cue>)typeof(GameManager).GetField("cueSounds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gm)).Last();
+                d.Play(4, () => Flying(gm) == 0);
+                Assert.InRange(Velocities(gm.explosionParticles).Length, 4 * 30, 1000);
+                // The sound engine runs every frame: the shot's sound ends and the game lets it go.
+                d.Run(1);
+                Assert.True(shot.IsDisposed);
             }
         }
 

@@ -25,8 +25,9 @@ namespace PiratesAttack.Particle3D
             // path.
             settings.TextureName = GameAssetsPath.TEXTURES_PATH + "Particles/explosion";
 
-            // Capacity for live particles; each impact adds 30 of these.
-            settings.MaxParticles = 100;
+            // Capacity for live particles; each impact adds 30 of these, so the explosions of about
+            // thirty impacts within one lifetime fit.
+            settings.MaxParticles = 1000;
 
             // Lifetime of each particle; DurationRandomness 1 lets individual lifetimes vary from
             // this value.

@@ -17,8 +17,8 @@ namespace PiratesAttack.Particle3D
         {
             settings.TextureName = GameAssetsPath.TEXTURES_PATH + "Particles/smoke";
 
-            // Each impact adds 50 of these.
-            settings.MaxParticles = 200;
+            // Each impact adds 50 of these, so about twenty impacts within one lifetime fit.
+            settings.MaxParticles = 1000;
 
             settings.Duration = TimeSpan.FromSeconds(4);
             settings.DurationRandomness = 1;

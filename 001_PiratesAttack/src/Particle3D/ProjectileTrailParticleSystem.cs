@@ -21,10 +21,10 @@ namespace PiratesAttack.Particle3D
 
             settings.TextureName = GameAssetsPath.TEXTURES_PATH + "Particles/smoke";
 
-            settings.MaxParticles = 100;
+            // A ball's emitter adds 100 a second, so the trails of about four balls fit.
+            settings.MaxParticles = 2000;
 
-            // Life is 5 seconds with randomness 1.5, and with at most 100 particles a fast emitter
-            // can run out of free slots.
+            // Life is 5 seconds with randomness 1.5.
             settings.Duration = TimeSpan.FromSeconds(5);
             settings.DurationRandomness = 1.5f;
             settings.EmitterVelocitySensitivity = 0.1f;

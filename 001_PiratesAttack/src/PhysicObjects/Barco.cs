@@ -859,6 +859,9 @@ namespace PiratesAttack.PhysicObjects
                         Matrix.Identity, cannon.Position);
 
                     (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles.Add(ball);
+                    // Like the pooled ones, the new ball passes through every ship, the boss too.
+                    foreach (Barco barco in (screen as GameplayScreen).Game_Manager.Barcos)
+                        GameManager.DisableCollisions(barco.PhysicsBody, ball.PhysicsBody);
                 }
 
                 ball.PonerenEstadoInicial(cannon.Position);
@@ -1222,7 +1225,7 @@ namespace PiratesAttack.PhysicObjects
                 Bandera = (screen as GameplayScreen).Game_Manager.Content.Load<Texture2D>(pathBandera);
 
                 // Boss ships ignore collisions with every enemy cannonball that is in the pool at
-                // spawn time. Cannonballs created later are not excluded.
+                // spawn time; a cannonball created later is excluded where it is made.
                 for (int i = 0; i < (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles.Count; i++)
                     GameManager.DisableCollisions(PhysicsBody,
                      (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles[i].PhysicsBody);

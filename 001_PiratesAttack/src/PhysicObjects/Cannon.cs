@@ -41,7 +41,6 @@ namespace PiratesAttack.PhysicObjects
         /// Milliseconds since the last shot.
         /// </summary>
         float tiempoDisparo;
-        TimeSpan ultimoUpdate = TimeSpan.MinValue;
         bool effects1Flag = true;
 
         public Cannon(GameScreen screen, Model cannonModel, Model ballModel, Matrix orientation, Vector3 position)
@@ -104,17 +103,9 @@ namespace PiratesAttack.PhysicObjects
             camera.UpVector = Vector3.Up;
         }
 
-        /// <summary>
-        /// GameplayScreen calls this twice a frame; the reload only counts the first call of each
-        /// frame.
-        /// </summary>
         public override void Update(GameTime gameTime)
         {
-            if (gameTime.TotalGameTime != ultimoUpdate)
-            {
-                ultimoUpdate = gameTime.TotalGameTime;
-                tiempoDisparo += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-            }
+            tiempoDisparo += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             if (HasCamera)
             {

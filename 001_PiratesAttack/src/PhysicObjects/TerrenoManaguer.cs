@@ -105,6 +105,8 @@ namespace PiratesAttack.PhysicObjects
                                 * Matrix.CreateTranslation(body.Position);
 
                         effect.CurrentTechnique = effect.Techniques["MaskMap"];
+                        // The next normal pass sets its own technique and lighting again.
+                        effects1Flag = true;
 
                         effect.Parameters["World"].SetValue(world);
                         effect.Parameters["View"].SetValue(screen.Camera_Manager.ActiveCamera.View);
@@ -167,9 +169,10 @@ namespace PiratesAttack.PhysicObjects
                         
                         foreach (Effect effect in mesh.Effects)
                         {
-                            // Lighting and technique are written only on the first draw and then
-                            // persist in the effects; later frames update only the matrices, so
-                            // changing the sun position afterwards has no effect on the terrain.
+                            // Lighting and technique are written only on the first draw (and the
+                            // first after a mask pass) and then persist in the effects; later frames
+                            // update only the matrices, so changing the sun position afterwards has
+                            // no effect on the terrain.
                             if (effects1Flag)
                             {
                                 if (mesh.Name.StartsWith("isla")) effect.Parameters["ambientColor"].SetValue(new Vector4(1.6f, 1.6f, 1.6f, 1.0f));

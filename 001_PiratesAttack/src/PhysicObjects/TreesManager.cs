@@ -67,6 +67,7 @@ namespace PiratesAttack.PhysicObjects
             tItems.Clear();
             posiciones.Clear();
             billboards.Clear();
+            treeRT.Dispose();
         }
 
 
@@ -122,7 +123,7 @@ namespace PiratesAttack.PhysicObjects
                     // camera, so it stays upright. The untransformed corners are kept in
                     // verticesbasicos so Update can re-place them every frame.
                     Matrix world = Matrix.CreateConstrainedBillboard(billboard.Traslation, camPosition, Vector3.Up, Vector3.Normalize(camTarget - camPosition), null);
-                    Vector3 billboardNormal = Vector3.Transform(normal, world);
+                    Vector3 billboardNormal = Vector3.TransformNormal(normal, world);
 
                     for (int v = 0; v < 4; v++)
                     {
@@ -167,7 +168,7 @@ namespace PiratesAttack.PhysicObjects
                     Vector3 camPosition = ActiveCamera.Position;
 
                     Matrix world = Matrix.CreateConstrainedBillboard(billboard.Traslation, camPosition, Vector3.Up, Vector3.Normalize(camTarget - camPosition), null);
-                    Vector3 billboardNormal = Vector3.Transform(normal, world);
+                    Vector3 billboardNormal = Vector3.TransformNormal(normal, world);
 
                     for (int v = 0; v < 4; v++)
                     {

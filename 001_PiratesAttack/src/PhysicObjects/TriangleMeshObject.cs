@@ -66,12 +66,11 @@ namespace PiratesAttack.PhysicObjects
                         ignorado = true;
                 if (!ignorado)
                 {
-                    // Index offset for this mesh; meshes with several parts give each part this
-                    // same base.
-                    int indexBase = vertices.Count;
                     Matrix xform = transforms[mesh.ParentBone.Index];
                     foreach (ModelMeshPart part in mesh.MeshParts)
                     {
+                        // Index offset for this part: its indices count from its own first vertex.
+                        int indexBase = vertices.Count;
                         Vector3[] verts = new Vector3[part.NumVertices];
                         int stride = part.VertexBuffer.VertexDeclaration.VertexStride;
                         // The vertex read assumes position is the first element of each vertex;
@@ -86,7 +85,7 @@ namespace PiratesAttack.PhysicObjects
                         if (part.IndexBuffer.IndexElementSize != IndexElementSize.SixteenBits)
                             throw new Exception(string.Format("Model uses 32-bit indices, which are not supported."));
 
-                        short[] source = new short[part.PrimitiveCount * 3];
+                        ushort[] source = new ushort[part.PrimitiveCount * 3];
                         // StartIndex is given in indices, so multiplying by 2 turns it into a byte
                         // offset for 16-bit data.
                         part.IndexBuffer.GetData(part.StartIndex * 2, source, 0, part.PrimitiveCount * 3);

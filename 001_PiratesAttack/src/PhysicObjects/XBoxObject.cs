@@ -158,7 +158,8 @@ namespace PiratesAttack.PhysicObjects
 
             if (Math.Abs(mouseState.Y - yMouse) > 0)
             {
-                Pitch -= elapsedTime / 80 * (mouseState.Y - yMouse);
+                // Kept between straight down and straight up, so the view never turns over.
+                Pitch = MathHelper.Clamp(Pitch - elapsedTime / 80 * (mouseState.Y - yMouse), -MathHelper.PiOver2, MathHelper.PiOver2);
             }
 
 
@@ -189,7 +190,8 @@ namespace PiratesAttack.PhysicObjects
 
                 if (firstPersonCamera != null)
                 {
-                    Matrix cameraRotation = Matrix.CreateFromYawPitchRoll(Yaw, Pitch, 0);
+                    // Yaw comes from the body orientation below, so only the pitch is taken here.
+                    Matrix cameraRotation = Matrix.CreateFromYawPitchRoll(0, Pitch, 0);
 
 
                     // The eye point (-5,20,-5) is rotated by the body orientation so it stays at
@@ -261,10 +263,10 @@ namespace PiratesAttack.PhysicObjects
 
                 //Recoger/Soltar objeto
 
-                if (lastKeyboardState.IsKeyDown(Keys.H) && currentKeyboardState.IsKeyUp(Keys.H))
+                if (lastKeyboardState.IsKeyDown(Keys.H) && currentKeyboardState.IsKeyUp(Keys.H)
+                    && (body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y > 5)
                 {
-                    // Each press shrinks the box by 5 on Y. After enough presses the side length
-                    // reaches zero or goes negative, and nothing here checks for that.
+                    // Each press shrinks the box by 5 on Y, while that leaves it a height.
                     Vector3 sideLengths = (body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths - new Vector3(0, 5, 0);
 
                     //Modifico el tamaño del modelo

@@ -123,9 +123,11 @@ namespace PiratesAttack.Screens
             AssetsAQuitar.Add(mapaassetpath);
             Game_Manager.GameLevelSettings = levelsettings;
             
-            // The landscape of a bonus level is loaded through the plain loader. Other levels use
-            // LoadTerreno, whose assets are released by UnloadTerrenoAssets in UnloadContent.
+            // The landscape of a bonus level is loaded through the plain loader and unloaded with
+            // the level's other assets. Other levels use LoadTerreno, whose assets are released by
+            // UnloadTerrenoAssets in UnloadContent.
             Model model = levelsettings.Bonus ? Game_Manager.Content.Load<Model>(ownlandscapePath) : Game_Manager.Content.LoadTerreno<Model>(ownlandscapePath);
+            if (levelsettings.Bonus) AssetsAQuitar.Add(ownlandscapePath);
            
             Texture2D isla = Game_Manager.Content.Load<Texture2D>(mapaassetpath);
 
@@ -781,11 +783,6 @@ namespace PiratesAttack.Screens
 
                     if (Game_Manager.mapa != null)
                         Game_Manager.mapa.Update(gameTime, Cannons, Game_Manager.Barcos);
-
-                    foreach (Cannon Can in Cannons)
-                    {
-                        Can.Update(gameTime);
-                    }
 
                     if (Game_Manager.screenSprites != null)
                         Game_Manager.screenSprites.Update(gameTime);

@@ -35,6 +35,14 @@ namespace PiratesAttack.Screens
             if (player == null)
                 player = new VideoPlayer();
         }
+
+        public override void UnloadContent()
+        {
+            // The player stops with the screen.
+            player.Stop();
+            player.Dispose();
+            base.UnloadContent();
+        }
         
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
