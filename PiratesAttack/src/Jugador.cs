@@ -95,9 +95,8 @@ namespace PiratesAttack
 
 
             BaseCamera cameraactiva = screen.Camera_Manager.ActiveCamera;
-            // The elapsed-time value is in seconds despite its name, so this is 15 units per
-            // second; at 60 frames per second it gives 0.25 units per frame.
-            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds * 15;
+            // 15 units per second; at 60 frames per second it gives 0.25 units per frame.
+            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 15;
             if (_Trayecto.Count > 1)
             {
                 float elapsedTimeMove = moveFactorPerSecond;
@@ -128,7 +127,7 @@ namespace PiratesAttack
         }
         private void UpdateCameraPosition()
         {
-            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds * 10f;
+            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 10f;
             if (screen.Camera_Manager.ActiveCamera is ThirdPersonCamera)
             {
                 ThirdPersonCamera activeThirdPersonCamera = screen.Camera_Manager.ActiveCamera as ThirdPersonCamera;

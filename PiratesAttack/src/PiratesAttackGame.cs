@@ -144,12 +144,12 @@ namespace PiratesAttack
         /// <summary>
         /// Starts at 0.001 so code reading it before the first Update never gets zero.
         /// </summary>
-        static float elapsedTimeThisFrameInMs = 0.001f;
-        public static float ElapsedTimeThisFrameInMilliseconds
+        static float elapsedTimeThisFrameInSeconds = 0.001f;
+        public static float ElapsedTimeThisFrameInSeconds
         {
             get
             {
-                return elapsedTimeThisFrameInMs;
+                return elapsedTimeThisFrameInSeconds;
             }
 
         }
@@ -157,16 +157,15 @@ namespace PiratesAttack
         {
             get
             {
-                return elapsedTimeThisFrameInMs;
+                return elapsedTimeThisFrameInSeconds;
             }
         }
         protected override void Update(GameTime gameTime)
         {
-            // Ticks over ticks per second gives seconds, not milliseconds; a 16.7 ms frame stores
-            // about 0.0167, which MoveFactorPerSecond hands on as it is.
-            elapsedTimeThisFrameInMs = gameTime.ElapsedGameTime.Ticks / (float)TimeSpan.TicksPerSecond;
+            // A 16.7 ms frame stores about 0.0167, which MoveFactorPerSecond hands on as it is.
+            elapsedTimeThisFrameInSeconds = gameTime.ElapsedGameTime.Ticks / (float)TimeSpan.TicksPerSecond;
             //Inside a game loop , this will be used for updating the time elapsed while rendering the current frame.
-            if (elapsedTimeThisFrameInMs <= 0) elapsedTimeThisFrameInMs = 0.001f;
+            if (elapsedTimeThisFrameInSeconds <= 0) elapsedTimeThisFrameInSeconds = 0.001f;
 
             // The sound engine and the game's own cues are refreshed every frame.
             audioEngine.Update();

@@ -1100,9 +1100,8 @@ namespace PiratesAttack.PhysicObjects
         float anglecam = 0f;
         private void UpdateCameraPosition()
         {
-            // The orbit angle grows by 10 degrees for every millisecond of the frame. At 16 ms
-            // that is 160 degrees per frame.
-            float alpha = (PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds) * 10;
+            // The orbit angle grows by 10 degrees a second.
+            float alpha = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 10;
 
             if ((screen as GameplayScreen).Camera_Manager.ActiveCamera is FirstPersonCamera)
             {

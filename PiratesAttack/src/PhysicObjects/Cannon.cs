@@ -123,8 +123,7 @@ namespace PiratesAttack.PhysicObjects
             if (teclado.IsKeyDown(Keys.W)) mando.Y += 1;
             if (teclado.IsKeyDown(Keys.S)) mando.Y -= 1;
 
-            // The frame's length in seconds (despite the name).
-            float paso = VelocidadGiro * PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds;
+            float paso = VelocidadGiro * PiratesAttackGame.ElapsedTimeThisFrameInSeconds;
             giro = MathHelper.Clamp(giro - mando.X * paso, -GiroMaximo, GiroMaximo);
             elevacion = MathHelper.Clamp(elevacion + mando.Y * paso, ElevacionMinima, ElevacionMaxima);
 

@@ -262,9 +262,8 @@ namespace PiratesAttack.PhysicObjects
 
         void UpdateCameraPosition()
         {
-            // Angle grows by 5 degrees per elapsed millisecond; for example, a 16 ms frame adds 80
-            // degrees.
-            float cameraspeed = PiratesAttackGame.ElapsedTimeThisFrameInMilliseconds * 5;
+            // The angle grows by 5 degrees a second.
+            float cameraspeed = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 5;
             if (screen.Camera_Manager.ActiveCamera is FirstPersonCamera)
             {
                 FirstPersonCamera fcamera = screen.Camera_Manager.ActiveCamera as FirstPersonCamera;
