@@ -162,10 +162,10 @@ namespace PiratesAttackLibs
             // means no edge was ever made, and an empty list is returned for invalid index pairs.
             if (!(c1 <= -1 || c2 <= -1 || c1 == c2))
             {
-                List<Vector3> vector3 = null;
+                List<Vector3> copia = null;
                 if (_Grafo[c1, c2] != null)
-                    vector3 = new List<Vector3>(_Grafo[c1, c2]);
-                return vector3;
+                    copia = new List<Vector3>(_Grafo[c1, c2]);
+                return copia;
             }
             else
             {
@@ -230,11 +230,11 @@ namespace PiratesAttackLibs
             float distanciaMenorEncontrada = float.MaxValue;
             List<Vector3> trayectoRapido = new List<Vector3>();
             //analizar camino finales y seleccionar el mejor camino
-            foreach (List<int> cannonsBestWay in caminosFinalesPosibles)
+            foreach (List<int> camino in caminosFinalesPosibles)
             {
                 // DistanciaTotal replaces trayectoRapido with a fresh list each time, so the one
                 // made above is unused.
-                float distancia = DistanciaTotal(cannonsBestWay, cannonsPosiciones, out trayectoRapido);
+                float distancia = DistanciaTotal(camino, cannonsPosiciones, out trayectoRapido);
 
                 if (distanciaMenorEncontrada > distancia)
                 {

@@ -104,17 +104,17 @@ namespace PiratesAttackLibs.Bases
             this.Vertices = new VertexPositionNormalTexture[vertexCountW * vertexCountH];
             numTriangles = (this.vertexCountW - 1) * (this.vertexCountH - 1) * 2;
             // Spacing between neighbouring vertices along X: width 10 with 2 segments gives 5.
-            float halfWidth = this.Width / (this.vertexCountW - 1);
-            float halfHeight = this.Height / (this.vertexCountH - 1);
+            float stepX = this.Width / (this.vertexCountW - 1);
+            float stepZ = this.Height / (this.vertexCountH - 1);
             // Texture step per vertex, so u and v run from 0 on one edge to 1 on the opposite
             // edge.
-            float coordTexhalfWidth = 1.0f / (this.vertexCountW - 1);
-            float coordTexhalfHeigth = 1.0f / (this.vertexCountH - 1);
+            float texStepU = 1.0f / (this.vertexCountW - 1);
+            float texStepV = 1.0f / (this.vertexCountH - 1);
 
             // Half the grid's extent, so in the example the x loop visits -5, 0 and 5 and the grid
             // is centred on the origin.
-            float width = (this.vertexCountW - 1) * halfWidth * 0.5f;
-            float heigth = (this.vertexCountH - 1) * halfHeight * 0.5f;
+            float halfWidth = (this.vertexCountW - 1) * stepX * 0.5f;
+            float halfHeight = (this.vertexCountH - 1) * stepZ * 0.5f;
 
             float u = 0.0f;
             float v = 0.0f;
@@ -123,19 +123,19 @@ namespace PiratesAttackLibs.Bases
 
             for (int j = 0; j < this.vertexCountH; j++)
             {
-                float z = -heigth + j * halfHeight;
+                float z = -halfHeight + j * stepZ;
                 u = 0.0f;
                 for (int i = 0; i < this.vertexCountW; i++)
                 {
-                    float x = -width + i * halfWidth;
+                    float x = -halfWidth + i * stepX;
                     // Transforming here bakes translation, rotation and scale into the stored
                     // positions.
                     this.Vertices[vertexId].Position = Vector3.Transform(new Vector3(x, 0.0f, z), transformaciones.Matrix);
                     this.Vertices[vertexId].TextureCoordinate = new Vector2(u, v);
-                    u += coordTexhalfWidth;
+                    u += texStepU;
                     vertexId++;
                 }
-                v += coordTexhalfHeigth;
+                v += texStepV;
             }
         }
 

@@ -79,15 +79,15 @@ namespace PiratesAttackLibs.Bases {
         public static float TurnToFace_xDot(Vector3 vdir1, Vector3 vdir2,
     float currentAngle, float turnSpeed)
     {
-        float xd, angle;
+        float dot, angle;
         // Both are normalized whatever their length, so the dot product is the cosine.
         vdir1.Normalize();
         vdir2.Normalize();
-        xd = Vector3.Dot(vdir1, vdir2);
+        dot = Vector3.Dot(vdir1, vdir2);
         // Clamping keeps rounding from pushing the dot product just past ±1, where Acos would
         // return NaN.
-        xd = MathHelper.Clamp(xd, -1, 1);
-        angle = (float)Math.Acos(xd);
+        dot = MathHelper.Clamp(dot, -1, 1);
+        angle = (float)Math.Acos(dot);
         return angle;
     }
 
@@ -99,14 +99,14 @@ namespace PiratesAttackLibs.Bases {
         /// <returns></returns>
         public static float GetAngle(Vector3 vdir1, Vector3 vdir2)
     {
-        float xd, angle;
+        float dot, angle;
         vdir1.Normalize();
         vdir2.Normalize();
         // Example: (1,0,0) and (0,1,0) give dot 0 and an angle of pi/2; the result lies in [0, pi]
         // and carries no sign, so it cannot tell left from right.
-        xd = Vector3.Dot(vdir1, vdir2);
-        xd = MathHelper.Clamp(xd, -1, 1);
-        angle = (float)Math.Acos(xd);
+        dot = Vector3.Dot(vdir1, vdir2);
+        dot = MathHelper.Clamp(dot, -1, 1);
+        angle = (float)Math.Acos(dot);
         angle = MathHelper.WrapAngle(angle);
         return angle;
 
@@ -120,13 +120,13 @@ namespace PiratesAttackLibs.Bases {
         /// <returns></returns>
         public static float GetAngle(Vector2 vdir1, Vector2 vdir2)
         {
-            float xd, angle;
+            float dot, angle;
             vdir1.Normalize();
             vdir2.Normalize();
             // Same computation as the Vector3 overload, in two dimensions.
-            xd = Vector2.Dot(vdir1, vdir2);
-            xd = MathHelper.Clamp(xd, -1, 1);
-            angle = (float)Math.Acos(xd);
+            dot = Vector2.Dot(vdir1, vdir2);
+            dot = MathHelper.Clamp(dot, -1, 1);
+            angle = (float)Math.Acos(dot);
             angle = MathHelper.WrapAngle(angle);
             return angle;
 
