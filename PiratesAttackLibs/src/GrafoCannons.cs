@@ -228,12 +228,10 @@ namespace PiratesAttackLibs
             // Starts at the float maximum so the first candidate is always taken; if no chain is
             // found the method returns null.
             float distanciaMenorEncontrada = float.MaxValue;
-            List<Vector3> trayectoRapido = new List<Vector3>();
+            List<Vector3> trayectoRapido;
             //analizar camino finales y seleccionar el mejor camino
             foreach (List<int> camino in caminosFinalesPosibles)
             {
-                // DistanciaTotal replaces trayectoRapido with a fresh list each time, so the one
-                // made above is unused.
                 float distancia = DistanciaTotal(camino, cannonsPosiciones, out trayectoRapido);
 
                 if (distanciaMenorEncontrada > distancia)

@@ -179,13 +179,9 @@ namespace PiratesAttackLibs.Bases
                 Vertices[i].Normal = Vector3.Zero;
             for (int i = 0; i < Indices.Length; i += 3)
             {
-                Vector3 index;
-                index = Vertices[Indices[i]].Position;
-                Vector3 vpA = index; //first triangle vertex
-                index = Vertices[Indices[i + 1]].Position;
-                Vector3 vpB = index; //second triangle vertex
-                index = Vertices[Indices[i + 2]].Position;
-                Vector3 vpC = index; // third triangle vertex
+                Vector3 vpA = Vertices[Indices[i]].Position; //first triangle vertex
+                Vector3 vpB = Vertices[Indices[i + 1]].Position; //second triangle vertex
+                Vector3 vpC = Vertices[Indices[i + 2]].Position; // third triangle vertex
                 Vector3 vectorCA = vpC - vpA; //triangle edge 
                 Vector3 vectorBA = vpB - vpA; // triangle edge
                 // On the untransformed example, A(-5,0,-5), B(0,0,-5) and C(0,0,0) give CA x BA =
