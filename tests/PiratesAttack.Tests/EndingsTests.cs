@@ -12,7 +12,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 6: every level plays to its end. Each test starts the game, goes to the level through
+    /// Every level plays to its end. Each test starts the game, goes to the level through
     /// the main menu and its loading screen, sets the game's state just before the ending, then
     /// plays on through the screens' own Update and input.
     /// </summary>

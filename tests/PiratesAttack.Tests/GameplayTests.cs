@@ -16,7 +16,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 5: level 1 plays. Play steps the game's own Update at a fixed 1/60 s without drawing, so
+    /// Level 1 plays. Play steps the game's own Update at a fixed 1/60 s without drawing, so
     /// minutes of play take a moment and the frame time that aiming and walking read is the same
     /// every run; keys go to the top screen's HandleInput as ScreenManager hands them on.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 4: every level's content loads through GameplayScreen.LoadContent with the game's own
+    /// Every level's content loads through GameplayScreen.LoadContent with the game's own
     /// IEContentManager, one after another in one game as the levels follow each other.
     /// </summary>
     [Collection("Game")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 14: the library's grid, angle helpers and the cannon route search, the graph built
+    /// The library's grid, angle helpers and the cannon route search, the graph built
     /// from Rutas rows as the level settings build it.
     /// </summary>
     public class LibsTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 2's jobs, through the real game, its ScreenManager and its screens.
+    /// The menus, through the real game, its ScreenManager and its screens.
     /// </summary>
     [Collection("Game")]
     public class MenuTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace PiratesAttack.Tests
 {
     /// <summary>
-    /// Issue 3: the JigLibX stand-in through the game's own physics objects, in the system that
+    /// The JigLibX stand-in through the game's own physics objects, in the system that
     /// GameplayScreen's constructor sets up, stepped as its Update steps it (at most 1/60 s).
     /// </summary>
     public class PhysicsTests
