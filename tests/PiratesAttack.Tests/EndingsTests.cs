@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -252,7 +253,7 @@ namespace PiratesAttack.Tests
                 Assert.Equal("Commodore Taylor-Wong", boss.BossSetting.NombreCapitan);
                 d.Play(60, () => gm.screenSprites.PiratesAlert);
                 Texture2D flag = (Texture2D)typeof(ScreenSprites).GetField("BanderaCapitan",
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gm.screenSprites);
+                    BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gm.screenSprites);
                 Assert.EndsWith("Boss4", flag.Name);
 
                 InFrontOfTheCannon(d, boss);
@@ -327,7 +328,7 @@ namespace PiratesAttack.Tests
         [Fact]
         public void ANewLevelRefillsTheIslandWithoutCostingALifeAndBossesSailOnLevels2579()
         {
-            GameManager gm = new GameManager(null, default(Microsoft.Xna.Framework.Audio.AudioCategory));
+            GameManager gm = new GameManager(null, default);
             gm.VidaIsla = 30;
             gm.NivelActual = 2;
             Assert.Equal(100, gm.VidaIsla);

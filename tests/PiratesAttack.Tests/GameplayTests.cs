@@ -88,7 +88,7 @@ namespace PiratesAttack.Tests
                 d.Press(Buttons.A);
                 GameplayScreen level = Assert.IsType<GameplayScreen>(d.Top);
                 GameManager gm = level.Game_Manager;
-                Assert.Equal(1, (int)gm.GameLevelSettings.Level);
+                Assert.Equal(1, gm.GameLevelSettings.Level);
                 Assert.True(level.terreno.HasCamera);
 
                 // A ship every 5 s, two of the level's four at a time (BarcosSession).
