@@ -484,12 +484,12 @@ namespace PiratesAttack
                 // the same as when music is off.
                 if (!ContainMusicName(soundName))
                 {
-                    Cue sou = sound.GetCue(soundName);
-                    if (sou != null)
+                    Cue cue = sound.GetCue(soundName);
+                    if (cue != null)
                     {
-                        cueStreamSongs.Add(sou);
-                        sou.Play();
-                        return sou;
+                        cueStreamSongs.Add(cue);
+                        cue.Play();
+                        return cue;
                     }
                     else
                         return null;
@@ -502,23 +502,23 @@ namespace PiratesAttack
 
         public bool ContainMusicName(string soundName)
         {
-            bool estado = false;
+            bool encontrado = false;
 
             foreach (var item in cueStreamSongs)
             {
                 if (item.Name == soundName)
                 {
-                    estado = true;
+                    encontrado = true;
                     break;
                 }
             }
 
-            return estado;
+            return encontrado;
         }
 
         public bool IsPlayingMusic(string soundName)
         {
-            bool estado = false;
+            bool encontrado = false;
 
             foreach (var item in cueStreamSongs)
             {
@@ -527,12 +527,12 @@ namespace PiratesAttack
                     // This stops at the first cue with a matching name, whether or not it is
                     // playing. Names are unique in the list, so the result is the same either way.
                     if (item.IsPlaying)                     
-                        estado = true;
+                        encontrado = true;
                     break;
                 }
             }
 
-            return estado;
+            return encontrado;
         }
 
         /// <summary>

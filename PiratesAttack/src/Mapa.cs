@@ -191,9 +191,9 @@ namespace PiratesAttack
                 int posx = (int)(minXvalue * rectMap.Width / (distTerrenoX + incx));
                 int posy = (int)(minZvalue * rectMap.Height / (distTerrenoZ + incz));
 
-                Vector2 item = new Vector2(c.Orientation.Right.X, c.Orientation.Right.Z);
+                Vector2 direccion = new Vector2(c.Orientation.Right.X, c.Orientation.Right.Z);
 
-                float cannonrot = Utils.TurnToFace(Vector2.Zero, item, 0.0f, 180.0f);
+                float cannonrot = Utils.TurnToFace(Vector2.Zero, direccion, 0.0f, 180.0f);
 
                 Rectangle mapaRectCannon = new Rectangle(rectMap.X + posx, rectMap.Y + posy, cannon.Width, cannon.Height);
                 Rectangle mapaRectCannonB = new Rectangle(rectMap.X + posx, rectMap.Y + posy, cannonB.Width, cannonB.Height);
@@ -266,11 +266,11 @@ namespace PiratesAttack
             // The player marker follows the active camera's position, not any player entity.
             BaseCamera cam = screen.Camera_Manager.ActiveCamera;
 
-            float minXvalue1 = Math.Abs(minTerrenoX - incx / 2) + cam.Position.X + desplazamientoBonus;
-            float minZvalue1 = Math.Abs(minTerrenoZ - incz / 2) + cam.Position.Z;
+            float camOffsetX = Math.Abs(minTerrenoX - incx / 2) + cam.Position.X + desplazamientoBonus;
+            float camOffsetZ = Math.Abs(minTerrenoZ - incz / 2) + cam.Position.Z;
 
-            int jposx = (int)(minXvalue1 * rectMap.Width / (distTerrenoX + incx));
-            int jposy = (int)(minZvalue1 * rectMap.Height / (distTerrenoZ + incz));
+            int jposx = (int)(camOffsetX * rectMap.Width / (distTerrenoX + incx));
+            int jposy = (int)(camOffsetZ * rectMap.Height / (distTerrenoZ + incz));
 
             jugadorRec = new Rectangle(rectMap.X + jposx, rectMap.Y + jposy, jugador.Width, jugador.Height);
 
@@ -401,10 +401,10 @@ namespace PiratesAttack
         {
             int index = -1;
 
-            foreach (MapaItem key in items)
-                if (key.Seleccionado)
+            foreach (MapaItem item in items)
+                if (item.Seleccionado)
                 {
-                    index = key.Key;
+                    index = item.Key;
                     break;
                 }
 
@@ -415,10 +415,10 @@ namespace PiratesAttack
         {
             int index = -1;
 
-            foreach (MapaItem key in items)
-                if (key.PreSeleccionado)
+            foreach (MapaItem item in items)
+                if (item.PreSeleccionado)
                 {
-                    index = key.Key;
+                    index = item.Key;
                     break;
                 }
 

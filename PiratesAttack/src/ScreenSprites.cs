@@ -258,7 +258,7 @@ namespace PiratesAttack
 
         /// <summary>
         /// Maps elapsed reload time to a frame on an 8-column grid. For example, with 40 per frame,
-        /// time 200 gives div 5 and div3 0.625, so row 0 and column 5. From the reload time on,
+        /// time 200 gives frame 5 and filas 0.625, so row 0 and column 5. From the reload time on,
         /// the gauge shows the loaded frame.
         /// </summary>
         public void ActualizarVistaCannon(float tiempocannonActual)
@@ -277,15 +277,15 @@ namespace PiratesAttack
             {
                 PlayAnimCannonLoadIsl = true;
                 tiempocannonload = salto;
-                float div = tiempocannonload / intervaloCannonLoad;
-                int div2 = (int)(div / columnsiCLoad);
+                float frame = tiempocannonload / intervaloCannonLoad;
+                int filasCompletas = (int)(frame / columnsiCLoad);
 
-                saltoscannonloadyf = div2;
+                saltoscannonloadyf = filasCompletas;
 
-                float div3 = (div / columnsiCLoad);
+                float filas = (frame / columnsiCLoad);
 
                 // The whole rows done give the 0-based row, the part of a row the column.
-                saltoscannonloadxc = (int)((div3 - div2) / (1f / columnsiCLoad));
+                saltoscannonloadxc = (int)((filas - filasCompletas) / (1f / columnsiCLoad));
 
                 // Frames past column 5 of the last row are clamped to the loaded frame.
                 if (saltoscannonloadyf > 3 && saltoscannonloadxc>4)
