@@ -115,8 +115,7 @@ namespace PiratesAttack
 
             if (closed)
             {
-                Vector3 v = shape[0];
-                this.vertexData.Add(new VertexPositionColor(v, color));
+                this.vertexData.Add(new VertexPositionColor(shape[0], color));
             }
         }
 
@@ -167,8 +166,7 @@ namespace PiratesAttack
 
             if (closed)
             {
-                VertexPositionColor v = shape[0];
-                this.vertexData.Add(v);
+                this.vertexData.Add(shape[0]);
             }
         }
     }

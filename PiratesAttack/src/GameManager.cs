@@ -545,9 +545,7 @@ namespace PiratesAttack
             // null.
             if (MusicOn)
             {
-                Cue _lopsounddest = null;
-                _lopsounddest = sound.GetCue(soundName);
-                return _lopsounddest; 
+                return sound.GetCue(soundName);
             }
             else
                 return null;

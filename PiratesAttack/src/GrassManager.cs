@@ -83,8 +83,7 @@ namespace PiratesAttack
 
             foreach (Vector3 posicion in posiciones) //Generamos un numero aleatorio para cada cara (para darle veriabilidad al tamaño)
             {
-                int num = random.Next(minLength, maxLength);
-                randoms.Add((float) num / 10);
+                randoms.Add(random.Next(minLength, maxLength) / 10f);
             }
 
             // This check comes after the copy has already been dereferenced, so a null input fails
@@ -94,7 +93,6 @@ namespace PiratesAttack
                 // Precalculates the vertex and index buffers.
                 Vector3 target = screen.Camera_Manager.ActiveCamera.Target;
                 Vector3 position = screen.Camera_Manager.ActiveCamera.Position;
-                BaseCamera camera = screen.Camera_Manager.ActiveCamera;
                 int j = 0;
                 foreach(Vector3 posicion in posiciones)
                 {
@@ -108,12 +106,11 @@ namespace PiratesAttack
                     // each quad is square. The centre is raised by that amount so the bottom edge
                     // rests on the given position.
                     float randomHalfLength = randoms.ElementAt(j);
-                    float rValue0 = randoms.ElementAt(j);
                     float rValue1 = -randoms.ElementAt(j);
 
                     j++;
 
-                    bb.Traslation = new Vector3(posicion.X, posicion.Y + rValue0, posicion.Z);
+                    bb.Traslation = new Vector3(posicion.X, posicion.Y + randomHalfLength, posicion.Z);
 
                     // A constrained billboard turns only about world Up, so the grass stays
                     // vertical while facing the camera.
@@ -123,12 +120,12 @@ namespace PiratesAttack
                     // verticesbasicos keeps the unrotated corners so that Update can re-rotate
                     // them each frame. Vertices go in the order top-right, top-left, bottom-left,
                     // bottom-right, with matching texture coordinates.
-                    bb.verticesbasicos[i] = new Vector3(randomHalfLength, rValue0, 0);
+                    bb.verticesbasicos[i] = new Vector3(randomHalfLength, randomHalfLength, 0);
                     bb.vertices[i].Position = Vector3.Transform(bb.verticesbasicos[i], matrix);
                     bb.vertices[i].Normal = normalRotada;
                     bb.vertices[i++].TextureCoordinate = new Vector2(0f, 0f);
 
-                    bb.verticesbasicos[i] = new Vector3(-randomHalfLength, rValue0, 0);
+                    bb.verticesbasicos[i] = new Vector3(-randomHalfLength, randomHalfLength, 0);
                     bb.vertices[i].Position = Vector3.Transform( bb.verticesbasicos[i], matrix);
                     bb.vertices[i].Normal = normalRotada;
                     bb.vertices[i++].TextureCoordinate = new Vector2(1f, 0f);

@@ -94,26 +94,24 @@ namespace PiratesAttack
         {
 
 
-            BaseCamera cameraactiva = screen.Camera_Manager.ActiveCamera;
             // 15 units per second; at 60 frames per second it gives 0.25 units per frame.
-            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 15;
+            float paso = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 15;
             if (_Trayecto.Count > 1)
             {
-                float elapsedTimeMove = moveFactorPerSecond;
                 Vector3 currentPosition = _Trayecto[0];
                 Vector3 positionDestino = _Trayecto[1];
                 Vector3 direccionmover = positionDestino - currentPosition;
                 direccionmover.Normalize();
                 // A point counts as reached within the step plus 2 units, so fast frames cannot
                 // overshoot it and stall.
-                if (Vector3.Distance(_PosicionActual, positionDestino) <= elapsedTimeMove + 2)
+                if (Vector3.Distance(_PosicionActual, positionDestino) <= paso + 2)
                 {
                     // Dropping the head makes the next pair the active segment; Remove deletes the
                     // first equal vector, which is this head.
                     _Trayecto.Remove(currentPosition);
                 }
-                _PosicionActual += direccionmover * elapsedTimeMove;
-                _TargetActual = _PosicionActual + direccionmover * elapsedTimeMove;
+                _PosicionActual += direccionmover * paso;
+                _TargetActual = _PosicionActual + direccionmover * paso;
             }
             else
             {
@@ -127,14 +125,12 @@ namespace PiratesAttack
         }
         private void UpdateCameraPosition()
         {
-            float moveFactorPerSecond = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 10f;
             if (screen.Camera_Manager.ActiveCamera is ThirdPersonCamera)
             {
                 ThirdPersonCamera activeThirdPersonCamera = screen.Camera_Manager.ActiveCamera as ThirdPersonCamera;
                 if (activeThirdPersonCamera != null)
                 {
-                    Vector3 newChasePosition = _PosicionActual;
-                    activeThirdPersonCamera.ChasePosition = newChasePosition + cameraOffsetActual; ;
+                    activeThirdPersonCamera.ChasePosition = _PosicionActual + cameraOffsetActual;
                     // Chase direction keeps the camera's current viewing direction instead of the
                     // travel direction.
                     Vector3 newdirection = activeThirdPersonCamera.Target - activeThirdPersonCamera.Position;

@@ -283,7 +283,7 @@ namespace PiratesAttack
         public void UpdateInput(InputState input, PlayerIndex? controllingPlayer, List<Cannon> cannons)
         {
             
-            PlayerIndex playerCont = new PlayerIndex();
+            PlayerIndex playerCont;
 
             bool hascamera = false;
 
@@ -441,10 +441,6 @@ namespace PiratesAttack
             Rectangle mapbaseposition = new Rectangle(screen.Screen_Manager.GraphicsDevice.Viewport.Width - mapa.Width - marcoX, screen.Screen_Manager.GraphicsDevice.Viewport.Height - mapa.Height - marcoY, mapa.Width, mapa.Height);
 
             Rectangle mapbase2position = new Rectangle(screen.Screen_Manager.GraphicsDevice.Viewport.Width - mapabase.Width - marcoextraX, screen.Screen_Manager.GraphicsDevice.Viewport.Height - mapabase.Height - marcoextraY, mapabase.Width, mapabase.Height);
-
-            MouseState mstate = Mouse.GetState();
-
-            Vector2 mousepos = new Vector2(mstate.X, mstate.Y);
 
             posteffect.CurrentTechnique = posteffect.Techniques["DrawMap"];
 

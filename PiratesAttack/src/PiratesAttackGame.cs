@@ -66,7 +66,7 @@ namespace PiratesAttack
         /// <summary>
         /// Window width over height; 1280 by 720 gives about 1.78.
         /// </summary>
-        public float AspectRate { get { return (float)Window.ClientBounds.Width / (float)Window.ClientBounds.Height; } }
+        public float AspectRate { get { return (float)Window.ClientBounds.Width / Window.ClientBounds.Height; } }
 
         public PiratesAttackGame()
         {
@@ -108,9 +108,6 @@ namespace PiratesAttack
             thirdpersonCamera.SetPerspectiveFov(60.0f, AspectRate, 0.1f, 100000.0f);
             FirstPersonCamera firstpersonCamera = new FirstPersonCamera(gameManager);
             firstpersonCamera.SetPerspectiveFov(60.0f, AspectRate, 0.1f, 100000.0f);
-            // extraCamera is configured but not registered with the manager.
-            FirstPersonCamera extraCamera = new FirstPersonCamera(gameManager);
-            extraCamera.SetPerspectiveFov(60.0f, AspectRate, 0.1f, 100000.0f);
             FirstPersonCamera reflectionCamera = new FirstPersonCamera(gameManager);
             reflectionCamera.SetPerspectiveFov(60.0f, AspectRate, 0.1f, 100000.0f);
            
