@@ -93,8 +93,8 @@ namespace PiratesAttack
             if (vertexData.Count > 0)
             {
                 Vector3 lastvertex = this.vertexData[vertexData.Count - 1].Position;
-                this.vertexData.Add(new VertexPositionColor(lastvertex, new Color(0, 0, 0, 0)));
-                this.vertexData.Add(new VertexPositionColor(shape[0], new Color(0, 0, 0, 0)));
+                this.vertexData.Add(new VertexPositionColor(lastvertex, Color.Transparent));
+                this.vertexData.Add(new VertexPositionColor(shape[0], Color.Transparent));
             }
 
             for (int i = 0; i < shape.Count; i++)
@@ -129,8 +129,8 @@ namespace PiratesAttack
             if (vertexData.Count > 0)
             {
                 Vector3 lastvertex = this.vertexData[vertexData.Count - 1].Position;
-                this.vertexData.Add(new VertexPositionColor(lastvertex, new Color(0, 0, 0, 0)));
-                this.vertexData.Add(new VertexPositionColor(shape[0].Position, new Color(0, 0, 0, 0)));
+                this.vertexData.Add(new VertexPositionColor(lastvertex, Color.Transparent));
+                this.vertexData.Add(new VertexPositionColor(shape[0].Position, Color.Transparent));
             }
 
             for (int i = 0; i < shape.Count; i++)
@@ -149,8 +149,8 @@ namespace PiratesAttack
             if (vertexData.Count > 0)
             {
                 Vector3 lastvertex = this.vertexData[vertexData.Count - 1].Position;
-                this.vertexData.Add(new VertexPositionColor(lastvertex, new Color(0, 0, 0, 0)));
-                this.vertexData.Add(new VertexPositionColor(shape[0].Position, new Color(0, 0, 0, 0)));
+                this.vertexData.Add(new VertexPositionColor(lastvertex, Color.Transparent));
+                this.vertexData.Add(new VertexPositionColor(shape[0].Position, Color.Transparent));
             }
 
             for (int i = 0; i < shape.Length; i++)

@@ -159,10 +159,9 @@ namespace PiratesAttack
             set 
             {
                 _NivelActual = value;
-                // Changing level goes through the VidaIsla setter, so health is reset to 100
-                // without costing a life. If Vida is ever changed, the level start and the refill
-                // after a lost life no longer match.
-                VidaIsla = 100;
+                // Changing level goes through the VidaIsla setter, so health is reset to Vida
+                // without costing a life.
+                VidaIsla = Vida;
             } 
         }
         /// <summary>

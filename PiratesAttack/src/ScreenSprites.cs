@@ -496,7 +496,7 @@ namespace PiratesAttack
             screen.Screen_Manager.SpriteBatch.DrawString(screen.Screen_Manager.Font, "SCORE:", new Vector2(35 + marcox, rectanglevida.Height + rectanglecoin.Height + marcoy), Color.Black);
             screen.Screen_Manager.SpriteBatch.DrawString(screen.Screen_Manager.Font, screen.Game_Manager.Score.ToString(), new Vector2(125 + marcox, rectanglevida.Height + rectanglecoin.Height + marcoy), Color.Black);
 
-            screen.Screen_Manager.SpriteBatch.Draw(vidabarsp, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width-483-marcox, marcoy), rectanglevibar, Color.White);
+            screen.Screen_Manager.SpriteBatch.Draw(vidabarsp, new Vector2(screen.Screen_Manager.GraphicsDevice.Viewport.Width-rectanglevibar.Width-marcox, marcoy), rectanglevibar, Color.White);
 
             for (int i = 0; i <  screen.Game_Manager.CantidadVidasIsla; i++)
                 screen.Screen_Manager.SpriteBatch.Draw(vidasp, new Vector2(i * rectanglevida.Width + 25 + marcox, 15 + marcoy), rectanglevida, Color.White);

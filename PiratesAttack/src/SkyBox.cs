@@ -30,9 +30,9 @@ namespace PiratesAttack
         {
             this.screen = screen;
             // Initialize the planet settings at World Origin
-            myPosition = new Vector3(0.0f, 0.0f, 0.0f);
+            myPosition = Vector3.Zero;
             // Identity quaternion (w = 1), so the sky starts unrotated.
-            myRotation = new Quaternion(0.0f, 0.0f, 0.0f, 1.0f);
+            myRotation = Quaternion.Identity;
             // We're using pretty large values to scale up this model to near-planet size
             myScale = new Vector3(2500.0f, 2500.0f, 2500.0f);
 
