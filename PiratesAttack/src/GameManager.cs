@@ -745,7 +745,7 @@ namespace PiratesAttack
 
             for (int k = 0; k < BallBarcosProyectiles.Count; k++)
             {
-                // The Executed state marks an object as free to reuse. This returns the first free
+                // The Inactivo state marks an object as free to reuse. This returns the first free
                 // one, or null when every object in the pool is busy.
                 if (this.BallBarcosProyectiles[k].State == ReusableObjectStates.Inactivo)
                 {
@@ -806,7 +806,7 @@ namespace PiratesAttack
 
             for (int k = 0; k < Barcos.Count; k++)
             {
-                // Only ordinary ships in the Executing state are counted. Bosses are left out.
+                // Only ordinary ships in the Activo state are counted. Bosses are left out.
                 if (this.Barcos[k].State == ReusableObjectStates.Activo && !this.Barcos[k].IsBoss)
                 {
                     cuantos++;
