@@ -489,15 +489,15 @@ namespace PiratesAttack.PhysicObjects
                 PrimitiveProperties.MassDistributionEnum.Shell, PrimitiveProperties.MassTypeEnum.Mass,
                 mass);
 
-            float junk;
+            float skinMass;
             Vector3 com;
-            Matrix it;
-            Matrix itCoM;
+            Matrix inertiaTensor;
+            Matrix inertiaTensorCoM;
 
-            collision.GetMassProperties(primitiveProperties, out junk, out com, out it, out itCoM);
+            collision.GetMassProperties(primitiveProperties, out skinMass, out com, out inertiaTensor, out inertiaTensorCoM);
 
-            body.BodyInertia = itCoM;
-            body.Mass = junk;
+            body.BodyInertia = inertiaTensorCoM;
+            body.Mass = skinMass;
 
             return com;
         }

@@ -79,21 +79,21 @@ namespace PiratesAttack.PhysicObjects {
         }
         public abstract void Update(GameTime gametime);
         protected Vector3 SetMass(float mass) {
-            JigLibX.Geometry.PrimitiveProperties pPP = new JigLibX.Geometry.PrimitiveProperties(
+            JigLibX.Geometry.PrimitiveProperties primitiveProperties = new JigLibX.Geometry.PrimitiveProperties(
                 JigLibX.Geometry.PrimitiveProperties.MassDistributionEnum.Shell,
                 JigLibX.Geometry.PrimitiveProperties.MassTypeEnum.Mass, mass
             );
-            float material;
+            float skinMass;
             Vector3 centerOfMassOffset;
-            Matrix orient, inertia;
+            Matrix inertiaTensor, inertiaTensorCoM;
             // Derives mass, centre-of-mass offset and inertia from the collision skin's
             // primitives, so the skin must already hold its primitives and be attached before this
             // is called.
-            collision.GetMassProperties(pPP, out material, out centerOfMassOffset, out orient, out inertia);
-            this.body.BodyInertia = inertia;
+            collision.GetMassProperties(primitiveProperties, out skinMass, out centerOfMassOffset, out inertiaTensor, out inertiaTensorCoM);
+            this.body.BodyInertia = inertiaTensorCoM;
             // The first out value from GetMassProperties is applied as the body mass; the shell
             // distribution puts that mass on the primitives' surfaces.
-            body.Mass = material;
+            body.Mass = skinMass;
 
             // The offset is returned rather than applied; the caller has to shift the skin and
             // body by it itself.
