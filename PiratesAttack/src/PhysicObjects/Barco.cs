@@ -218,7 +218,7 @@ namespace PiratesAttack.PhysicObjects
                 {                    
                     // The offset is captured before this mesh's vertices are appended. Every part
                     // of the mesh therefore shares the same base offset.
-                    int VertexOffset = verticesg.Count;
+                    int indexBase = verticesg.Count;
                     Matrix localWorld = transforms[mesh.ParentBone.Index];
                     
                     foreach (ModelMeshPart mmp in mesh.MeshParts)
@@ -255,12 +255,12 @@ namespace PiratesAttack.PhysicObjects
                         for (int i = 0; i < triangleVertexIndices.Length; i++)
                         {
                             // Each triangle's indices are stored in reverse order (2, 1, 0), which
-                            // flips its winding. Adding VertexOffset makes the index point into
+                            // flips its winding. Adding indexBase makes the index point into
                             // the combined verticesg list rather than into this mesh part's own
                             // buffer.
-                            triangleVertexIndices[i].I0 = indices[i * 3 + 2] + VertexOffset;
-                            triangleVertexIndices[i].I1 = indices[i * 3 + 1] + VertexOffset;
-                            triangleVertexIndices[i].I2 = indices[i * 3] + VertexOffset;
+                            triangleVertexIndices[i].I0 = indices[i * 3 + 2] + indexBase;
+                            triangleVertexIndices[i].I1 = indices[i * 3 + 1] + indexBase;
+                            triangleVertexIndices[i].I2 = indices[i * 3] + indexBase;
                         }
 
                         indicesg.AddRange(triangleVertexIndices);
@@ -273,14 +273,14 @@ namespace PiratesAttack.PhysicObjects
                     box.AddPoint(vertice);
 
                 Vector3 size = box.GetSideLengths();
-                Box collision = new Box(
+                Box hullBox = new Box(
                     box.GetCentre(),  Matrix.Identity, size);
                
                 // generamos el body del barco
                 body = new Body();
                 CollisionSkin collisionSkin = new CollisionSkin(body);
 
-                collisionSkin.AddPrimitive(collision, new MaterialProperties(0f, 0f, 0f));
+                collisionSkin.AddPrimitive(hullBox, new MaterialProperties(0f, 0f, 0f));
                 body.CollisionSkin = collisionSkin;
 
                 // SetMass returns the centre of mass. The skin is shifted by its negative so that
@@ -361,7 +361,7 @@ namespace PiratesAttack.PhysicObjects
                 
                     // Each piece has its own vertex list, so this offset is always 0. All mesh
                     // parts of the mesh index from the start of the list.
-                    int VertexOffset = verticesparte.Count;
+                    int indexBase = verticesparte.Count;
                     
                     foreach (ModelMeshPart mmp in mesh.MeshParts)
                     {
@@ -389,9 +389,9 @@ namespace PiratesAttack.PhysicObjects
 
                         for (int i = 0; i < triangleVertexIndices.Length; i++)
                         {
-                            triangleVertexIndices[i].I0 = indices[i * 3 + 2] + VertexOffset;
-                            triangleVertexIndices[i].I1 = indices[i * 3 + 1] + VertexOffset;
-                            triangleVertexIndices[i].I2 = indices[i * 3] + VertexOffset;
+                            triangleVertexIndices[i].I0 = indices[i * 3 + 2] + indexBase;
+                            triangleVertexIndices[i].I1 = indices[i * 3 + 1] + indexBase;
+                            triangleVertexIndices[i].I2 = indices[i * 3] + indexBase;
                         }
 
                         indicesparte.AddRange(triangleVertexIndices);
@@ -403,7 +403,7 @@ namespace PiratesAttack.PhysicObjects
                         box.AddPoint(vertice);
 
                     Vector3 size = box.GetSideLengths();
-                    Box collision = new Box(
+                    Box pieceBox = new Box(
                         box.GetCentre(), Matrix.Identity, size);
                     
                     // Referencia temporal
@@ -418,7 +418,7 @@ namespace PiratesAttack.PhysicObjects
                         parte.CollisionSkin.Collisions.Clear();
 
                         parte.CollisionSkin.RemoveAllPrimitives();
-                        parte.CollisionSkin.AddPrimitive(collision, new MaterialProperties(0f, 0f, 0f));
+                        parte.CollisionSkin.AddPrimitive(pieceBox, new MaterialProperties(0f, 0f, 0f));
 
                         Vector3 displacement = SetMass(1000f, parte, parte.CollisionSkin);
                         parte.CollisionSkin.ApplyLocalTransform(new Transform(-displacement, Matrix.Identity));
@@ -433,7 +433,7 @@ namespace PiratesAttack.PhysicObjects
                         parte = new Body();
                         CollisionSkin collisionSkin = new CollisionSkin(parte);
 
-                        collisionSkin.AddPrimitive(collision, new MaterialProperties(0f, 0f, 0f));
+                        collisionSkin.AddPrimitive(pieceBox, new MaterialProperties(0f, 0f, 0f));
                         parte.CollisionSkin = collisionSkin;
 
                         Vector3 displacement = SetMass(1000f, parte, collisionSkin);
@@ -446,8 +446,8 @@ namespace PiratesAttack.PhysicObjects
                         bodys.Add(parte);
                     }
 
-                    Vector3 Direccion = Vector3.Transform(direccion, body.Orientation);
-                    Direccion.Normalize();
+                    Vector3 rumbo = Vector3.Transform(direccion, body.Orientation);
+                    rumbo.Normalize();
 
 
                     // Every piece starts with the same fixed tilt of 10 degrees about X and 10
@@ -457,7 +457,7 @@ namespace PiratesAttack.PhysicObjects
                     // The speed falls as the piece's volume grows. For example, a volume of 50
                     // gives 4 - 0.5 = 3.5 units per second. Any volume above 400 makes the speed
                     // negative, so the piece moves backwards.
-                    parte.Velocity = Direccion*(4f - ((Primitive)box).GetVolume()/100f);
+                    parte.Velocity = rumbo*(4f - ((Primitive)box).GetVolume()/100f);
 
                     // Hacemos no-colisionable por mapa
                     if (((screen as GameplayScreen).terreno != null))
@@ -574,9 +574,9 @@ namespace PiratesAttack.PhysicObjects
                         tiempoparaundirse = 0;
 
                         // Desactivar la posibilidad de poder hacer colisiones
-                        foreach (Body body in bodys)
+                        foreach (Body parte in bodys)
                             GameManager.DisableCollisions((screen as GameplayScreen).
-                                Game_Manager.water.PhysicsBody, body);
+                                Game_Manager.water.PhysicsBody, parte);
 
                             // -1 marks the sinking phase. It also stops the timer above from
                             // running again.
@@ -587,16 +587,16 @@ namespace PiratesAttack.PhysicObjects
                 if (Vida == -1)
                 {
                     int cantdestruccion = 0;
-                    foreach (Body body in bodys)
+                    foreach (Body parte in bodys)
                     {
                         // A piece that has sunk below Y = -7 is disabled. The ship is only
                         // finished when every piece is disabled.
-                        if ((body.Position.Y <= -7))
+                        if ((parte.Position.Y <= -7))
                         {
-                            body.DisableBody();
+                            parte.DisableBody();
                         }
 
-                        if (!body.IsBodyEnabled)
+                        if (!parte.IsBodyEnabled)
                             cantdestruccion++;
                     }
 
@@ -654,23 +654,23 @@ namespace PiratesAttack.PhysicObjects
                                 // Marker names are split on '_'. The name needs at least three
                                 // fields: side, a P or T kind, and an id. The cannon key is the
                                 // side plus the id.
-                                String[] cannon = mesh.Name.Split('_');
+                                String[] partesNombre = mesh.Name.Split('_');
 
                                 // si tengo menos de 4 creo los objetos de cannon
                                 if (cannons.Count < 4)
                                 {
-                                    int indexe = -1;
+                                    int existente = -1;
                                     for(int i = 0; i < cannons.Count; i++)
-                                        if (cannons[i].Key == (cannon[0] + cannon[2]))
+                                        if (cannons[i].Key == (partesNombre[0] + partesNombre[2]))
                                         {
-                                            indexe = i;
+                                            existente = i;
                                             break;
                                         }
 
-                                    if (indexe == -1)
+                                    if (existente == -1)
                                     {
                                         BarcoCannon nuevocan = new BarcoCannon();
-                                        nuevocan.Key = cannon[0] + cannon[2];
+                                        nuevocan.Key = partesNombre[0] + partesNombre[2];
                                                         
                                         cannons.Add(nuevocan);
                                                     
@@ -689,21 +689,21 @@ namespace PiratesAttack.PhysicObjects
                                 }
 
 
-                                int indexec = -1;
+                                int indice = -1;
                                 for (int i = 0; i < cannons.Count; i++)
-                                    if (cannons[i].Key == (cannon[0] + cannon[2]))
+                                    if (cannons[i].Key == (partesNombre[0] + partesNombre[2]))
                                     {
-                                        indexec = i;
+                                        indice = i;
                                         break;
                                     }
 
-                                if (indexec > -1)
+                                if (indice > -1)
                                 {
                                     // sí es la parte de la posicion
-                                    if (cannon[1] == "P")
-                                        cannons[indexec].Position = Vector3.Transform(mesh.BoundingSphere.Center, localWorld);
-                                    else if (cannon[1] == "T")
-                                        cannons[indexec].Target = Vector3.Transform(mesh.BoundingSphere.Center, localWorld) + elevacioncannon;
+                                    if (partesNombre[1] == "P")
+                                        cannons[indice].Position = Vector3.Transform(mesh.BoundingSphere.Center, localWorld);
+                                    else if (partesNombre[1] == "T")
+                                        cannons[indice].Target = Vector3.Transform(mesh.BoundingSphere.Center, localWorld) + elevacioncannon;
                                 }
                             }
                         }
@@ -739,8 +739,8 @@ namespace PiratesAttack.PhysicObjects
                 if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
                 {
                     // obtener la direccion a la que apunta el barco                 
-                    Vector3 Direccion = Vector3.Transform(direccion, this.body.Orientation);
-                    Direccion.Normalize();
+                    Vector3 rumbo = Vector3.Transform(direccion, this.body.Orientation);
+                    rumbo.Normalize();
 
                     // si r alcanzado la distancia para cambiar de modo 
                     if ((Vector3.Distance(body.Position,
@@ -769,14 +769,14 @@ namespace PiratesAttack.PhysicObjects
                     if (Vector3.Distance(body.Position,
              (screen as GameplayScreen).Game_Manager.Target) > DistBarcosAtaque)
                     {
-                        body.Velocity = Direccion * velocidad;
+                        body.Velocity = rumbo * velocidad;
                     }
 
                     // Si esta en modo ataque busque la direccion y su enfoque para
                     // dar en los cañones
                     if (ModoAtaque)
                     {
-                        body.Velocity = Direccion * velocidad;
+                        body.Velocity = rumbo * velocidad;
 
                         // para posiciones relativas
                         Vector3 dir = body.Position - (screen as GameplayScreen).Game_Manager.Target;
@@ -817,10 +817,10 @@ namespace PiratesAttack.PhysicObjects
                         -2.0f * posicionInicial.Z), 6.28f);
 
                     // obtener la direccion a la que apunta el barco                 
-                    Vector3 Direccion = Vector3.Transform(direccion, this.body.Orientation);
-                    Direccion.Normalize();
+                    Vector3 rumbo = Vector3.Transform(direccion, this.body.Orientation);
+                    rumbo.Normalize();
 
-                    body.Velocity = Direccion * velocidad;
+                    body.Velocity = rumbo * velocidad;
                     // si llega a su final reniciarlo a su posicion inicial
                     if (body.Position.Z >= -2.0f*posicionInicial.Z)
                         PonerenEstadoFinal();
@@ -1114,9 +1114,9 @@ namespace PiratesAttack.PhysicObjects
                     Matrix rot = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(anglecam), 0, 0);
                     // The camera orbits 30 units out and 5 units above the ship. The follow camera
                     // is kept in step with it.
-                    Vector3 aux = Vector3.Transform(new Vector3(0, 5, 30), rot);
+                    Vector3 posicionatras = Vector3.Transform(new Vector3(0, 5, 30), rot);
 
-                    firstperson.Position = body.Position + aux;
+                    firstperson.Position = body.Position + posicionatras;
 
                     firstperson.Target = body.Position;
                     firstperson.UpVector = Vector3.Up;
@@ -1247,10 +1247,10 @@ namespace PiratesAttack.PhysicObjects
                 body.CollisionSkin.Collisions.Clear();
             }
 
-            foreach (Body body in bodys)
+            foreach (Body parte in bodys)
             {
-                body.DisableBody();
-                body.CollisionSkin.Collisions.Clear();
+                parte.DisableBody();
+                parte.CollisionSkin.Collisions.Clear();
             }
         }
         #endregion
