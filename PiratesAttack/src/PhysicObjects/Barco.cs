@@ -523,9 +523,9 @@ namespace PiratesAttack.PhysicObjects
             if (State == ReusableObjectStates.Activo)
             {
                 if (body != null)
-                    Pintar = (screen as GameplayScreen).Game_Manager.IsInsideCone(body.Position,
-                        (screen as GameplayScreen).Camera_Manager.ActiveCamera.Position,
-                        (screen as GameplayScreen).Camera_Manager.ActiveCamera.Target, 50);
+                    Pintar = screen.Game_Manager.IsInsideCone(body.Position,
+                        screen.Camera_Manager.ActiveCamera.Position,
+                        screen.Camera_Manager.ActiveCamera.Target, 50);
 
                 UpdateIA(gameTime);
 
@@ -547,8 +547,8 @@ namespace PiratesAttack.PhysicObjects
                     {
                         // Outside bonus levels each hit takes away the damage of the cannon set
                         // currently bought. On bonus levels a single hit sinks the ship.
-                        if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
-                            Vida -= cantcolisiones * (screen as GameplayScreen).Game_Manager.CannonSetBuyiedActual.Destruccion;
+                        if (!screen.Game_Manager.GameLevelSettings.Bonus)
+                            Vida -= cantcolisiones * screen.Game_Manager.CannonSetBuyiedActual.Destruccion;
                         else
                             Vida = 0;
                     }
@@ -575,7 +575,7 @@ namespace PiratesAttack.PhysicObjects
 
                         // Desactivar la posibilidad de poder hacer colisiones
                         foreach (Body parte in bodys)
-                            GameManager.DisableCollisions((screen as GameplayScreen).
+                            GameManager.DisableCollisions(screen.
                                 Game_Manager.water.PhysicsBody, parte);
 
                             // -1 marks the sinking phase. It also stops the timer above from
@@ -606,7 +606,7 @@ namespace PiratesAttack.PhysicObjects
                     {
                         DestruccionCompleta = true;
                         PonerenEstadoFinal();
-                        (screen as GameplayScreen).Game_Manager.BarcosDestruidos += 1;
+                        screen.Game_Manager.BarcosDestruidos += 1;
                     }
                 }
 
@@ -736,7 +736,7 @@ namespace PiratesAttack.PhysicObjects
                 float velocidad = speedinc;
                 float velataque = speedataqueinc;
 
-                if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+                if (!screen.Game_Manager.GameLevelSettings.Bonus)
                 {
                     // obtener la direccion a la que apunta el barco                 
                     Vector3 rumbo = Vector3.Transform(direccion, this.body.Orientation);
@@ -744,21 +744,21 @@ namespace PiratesAttack.PhysicObjects
 
                     // si r alcanzado la distancia para cambiar de modo 
                     if ((Vector3.Distance(body.Position,
-             (screen as GameplayScreen).Game_Manager.Target) <= DistBarcosAtaque)
+             screen.Game_Manager.Target) <= DistBarcosAtaque)
              && (velocidad > velataque))
                     {
                         // Cambiar de modo cambiando la velocidad
                         speedinc = speedataqueinc;
                         ModoAtaque = true;
                         if (!String.IsNullOrEmpty(pathTextureBoss))
-                            (screen as GameplayScreen).Game_Manager.screenSprites.SetAlertaPiratas(Bandera);
+                            screen.Game_Manager.screenSprites.SetAlertaPiratas(Bandera);
                         else
-                            (screen as GameplayScreen).Game_Manager.screenSprites.SetAlertaPiratas();
+                            screen.Game_Manager.screenSprites.SetAlertaPiratas();
 
                         // The view is handed to the selected cannon only while the island still
                         // has lives left.
                         if ((screen as GameplayScreen).terreno.HasCamera &&  
-                            ((screen as GameplayScreen).Game_Manager.CantidadVidasIsla > 0))
+                            (screen.Game_Manager.CantidadVidasIsla > 0))
                         {
                             (screen as GameplayScreen).terreno.HasCamera = false;
                             (screen as GameplayScreen).CannonSelected.SetCamara();
@@ -767,7 +767,7 @@ namespace PiratesAttack.PhysicObjects
 
                     // Mientras no se alcance la distancia del plano de batalla, mantengase en este estado
                     if (Vector3.Distance(body.Position,
-             (screen as GameplayScreen).Game_Manager.Target) > DistBarcosAtaque)
+             screen.Game_Manager.Target) > DistBarcosAtaque)
                     {
                         body.Velocity = rumbo * velocidad;
                     }
@@ -779,7 +779,7 @@ namespace PiratesAttack.PhysicObjects
                         body.Velocity = rumbo * velocidad;
 
                         // para posiciones relativas
-                        Vector3 dir = body.Position - (screen as GameplayScreen).Game_Manager.Target;
+                        Vector3 dir = body.Position - screen.Game_Manager.Target;
                         dir.Normalize();
 
                         // Subtracting the cross product with Up gives a point 90 degrees to the
@@ -790,11 +790,11 @@ namespace PiratesAttack.PhysicObjects
 
                         // This branch runs only outside bonus levels, so the turn rate here is
                         // always 0.001.
-                        float cantidadaradanear = (screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus ? 0.01f : 0.001f;
+                        float cantidadaradanear = screen.Game_Manager.GameLevelSettings.Bonus ? 0.01f : 0.001f;
 
                         Orientarce(new Vector2(targetintero.X, targetintero.Z), cantidadaradanear);
 
-                        if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+                        if (!screen.Game_Manager.GameLevelSettings.Bonus)
                         {
                             foreach(BarcoCannon can in cannons)
                             if (can.IsInTargetDirection(Vector3.Zero))
@@ -848,19 +848,19 @@ namespace PiratesAttack.PhysicObjects
                 // creates a shell and sets it's world and velocity
                 // and values, then adds to the shell list
                 
-                BallProjectile ball = (screen as GameplayScreen).Game_Manager.
+                BallProjectile ball = screen.Game_Manager.
                     GetInactiveBallBarcosProyectilObject();
 
                 // A pooled projectile is reused when one is free. Otherwise a new one is created
                 // and added to the pool.
                 if (ball == null)
                 {
-                    ball = new BallProjectile(screen as GameplayScreen, cannonBallModel, 0.1f,
+                    ball = new BallProjectile(screen, cannonBallModel, 0.1f,
                         Matrix.Identity, cannon.Position);
 
-                    (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles.Add(ball);
+                    screen.Game_Manager.BallBarcosProyectiles.Add(ball);
                     // Like the pooled ones, the new ball passes through every ship, the boss too.
-                    foreach (Barco barco in (screen as GameplayScreen).Game_Manager.Barcos)
+                    foreach (Barco barco in screen.Game_Manager.Barcos)
                         GameManager.DisableCollisions(barco.PhysicsBody, ball.PhysicsBody);
                 }
 
@@ -870,13 +870,13 @@ namespace PiratesAttack.PhysicObjects
                                 
                 ball.Lanzar(cannon.DireccionDisparo);
 
-                float distancia = Vector3.Distance(cannon.Position, (screen as GameplayScreen).Camera_Manager.ActiveCamera.Position);
-                (screen as GameplayScreen).Game_Manager.PlaySound3D("Large Explosion", distancia);
+                float distancia = Vector3.Distance(cannon.Position, screen.Camera_Manager.ActiveCamera.Position);
+                screen.Game_Manager.PlaySound3D("Large Explosion", distancia);
             }
         }
         public override void Draw(GameTime gameTime)
         {
-            BaseCamera camera = (screen as GameplayScreen).Camera_Manager.ActiveCamera;
+            BaseCamera camera = screen.Camera_Manager.ActiveCamera;
             DrawBarco(gameTime, camera.View, camera.Projection, camera.Position);
         }
 
@@ -961,13 +961,13 @@ namespace PiratesAttack.PhysicObjects
                                     {
                                         effect.CurrentTechnique = effect.Techniques["Diffuse"];
 
-                                        effect.Parameters["FogEnabled"].SetValue((screen as GameplayScreen).Game_Manager.niebla.FogEnabled ? 1 : 0);
-                                        effect.Parameters["FogStart"].SetValue((screen as GameplayScreen).Game_Manager.niebla.FogStart);
-                                        effect.Parameters["FogEnd"].SetValue((screen as GameplayScreen).Game_Manager.niebla.FogEnd);
-                                        effect.Parameters["FogColor"].SetValue((screen as GameplayScreen).Game_Manager.niebla.FogColor.ToVector3());
+                                        effect.Parameters["FogEnabled"].SetValue(screen.Game_Manager.niebla.FogEnabled ? 1 : 0);
+                                        effect.Parameters["FogStart"].SetValue(screen.Game_Manager.niebla.FogStart);
+                                        effect.Parameters["FogEnd"].SetValue(screen.Game_Manager.niebla.FogEnd);
+                                        effect.Parameters["FogColor"].SetValue(screen.Game_Manager.niebla.FogColor.ToVector3());
 
-                                        effect.Parameters["LightPos1"].SetValue((screen as GameplayScreen).Game_Manager.sun.sunPosition);
-                                        effect.Parameters["LightPos2"].SetValue((screen as GameplayScreen).Game_Manager.sun.sunPosition - new Vector3(-500f, 0f, 0f));
+                                        effect.Parameters["LightPos1"].SetValue(screen.Game_Manager.sun.sunPosition);
+                                        effect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - new Vector3(-500f, 0f, 0f));
                                         effect.Parameters["AlphaTest"].SetValue(true);
                                         effect.Parameters["AlphaTestGreater"].SetValue(true);
 
@@ -1048,7 +1048,7 @@ namespace PiratesAttack.PhysicObjects
 
                     Matrix World = Matrix.Identity;
 
-                    BaseCamera camera = (screen as GameplayScreen).Camera_Manager.ActiveCamera;
+                    BaseCamera camera = screen.Camera_Manager.ActiveCamera;
 
                     Vector3 ScreenPosition = this.screen.Screen_Manager.Game.GraphicsDevice.Viewport.Project(body.Position + (Vector3.UnitY) * (body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 1.5f,
                         camera.Projection, camera.View, World);
@@ -1077,22 +1077,22 @@ namespace PiratesAttack.PhysicObjects
         /// </summary>
         private void SetCamara()
         {
-            if (!(screen as GameplayScreen).Game_Manager.jugador.HasCamera)
+            if (!screen.Game_Manager.jugador.HasCamera)
             {
                 (screen as GameplayScreen).DesactivarCamaras();
 
                 HasCamera = true;
 
-                BaseCamera lastCamera = (screen as GameplayScreen).Camera_Manager.ActiveCamera;
+                BaseCamera lastCamera = screen.Camera_Manager.ActiveCamera;
 
-                if (!((screen as GameplayScreen).Camera_Manager.ActiveCamera is FirstPersonCamera))
-                        (screen as GameplayScreen).Camera_Manager.SetActiveCamera("fpCamera");
+                if (!(screen.Camera_Manager.ActiveCamera is FirstPersonCamera))
+                        screen.Camera_Manager.SetActiveCamera("fpCamera");
 
-                (screen as GameplayScreen).Camera_Manager.ActiveCamera.Position =
+                screen.Camera_Manager.ActiveCamera.Position =
             lastCamera.Position;
-                (screen as GameplayScreen).Camera_Manager.ActiveCamera.Target =
+                screen.Camera_Manager.ActiveCamera.Target =
                  body.Position;
-                (screen as GameplayScreen).Camera_Manager.ActiveCamera.UpVector =
+                screen.Camera_Manager.ActiveCamera.UpVector =
                  lastCamera.UpVector;
             }
         }
@@ -1103,10 +1103,10 @@ namespace PiratesAttack.PhysicObjects
             // The orbit angle grows by 10 degrees a second.
             float alpha = PiratesAttackGame.ElapsedTimeThisFrameInSeconds * 10;
 
-            if ((screen as GameplayScreen).Camera_Manager.ActiveCamera is FirstPersonCamera)
+            if (screen.Camera_Manager.ActiveCamera is FirstPersonCamera)
             {
                 FirstPersonCamera firstperson =
-                    (screen as GameplayScreen).Camera_Manager.ActiveCamera as FirstPersonCamera;
+                    screen.Camera_Manager.ActiveCamera as FirstPersonCamera;
 
                 if (firstperson != null)
                 {
@@ -1121,9 +1121,9 @@ namespace PiratesAttack.PhysicObjects
                     firstperson.Target = body.Position;
                     firstperson.UpVector = Vector3.Up;
 
-                    (screen as GameplayScreen).Camera_Manager["followCamera"].Position = firstperson.Position;
-                    (screen as GameplayScreen).Camera_Manager["followCamera"].Target = firstperson.Target;
-                    (screen as GameplayScreen).Camera_Manager["followCamera"].UpVector = firstperson.UpVector;
+                    screen.Camera_Manager["followCamera"].Position = firstperson.Position;
+                    screen.Camera_Manager["followCamera"].Target = firstperson.Target;
+                    screen.Camera_Manager["followCamera"].UpVector = firstperson.UpVector;
                 }
             }
 
@@ -1171,7 +1171,7 @@ namespace PiratesAttack.PhysicObjects
             speedataqueinc = 2f;
 
             // On bonus levels both speeds are 15, so the switch to attack mode never happens.
-            if ((screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+            if (screen.Game_Manager.GameLevelSettings.Bonus)
             {
                 speedinc = 15f;
                 speedataqueinc = 15f;
@@ -1189,31 +1189,31 @@ namespace PiratesAttack.PhysicObjects
                 Vida = vidavaloranimada = BossSetting.Vida;
             else if (BarcoNivelTipo == 1)
                 Vida = vidavaloranimada = 
-                    (int)(screen as GameplayScreen).Game_Manager.
+                    (int)screen.Game_Manager.
                         GameLevelSettings.VidaBarcosNivelTipo1;
             else if (BarcoNivelTipo == 2)
                 Vida = vidavaloranimada = 
-                    (int)(screen as GameplayScreen).Game_Manager.
+                    (int)screen.Game_Manager.
                         GameLevelSettings.VidaBarcosNivelTipo2;
             else if (BarcoNivelTipo == 3)
                 Vida = vidavaloranimada = 
-                    (int)(screen as GameplayScreen).Game_Manager.
+                    (int)screen.Game_Manager.
                         GameLevelSettings.VidaBarcosNivelTipo3;
             else if (BarcoNivelTipo == 4)
                 Vida = vidavaloranimada =
-                    (int)(screen as GameplayScreen).Game_Manager.
+                    (int)screen.Game_Manager.
                         GameLevelSettings.VidaBarcosNivelTipo4;
 
 
             // On bonus levels the spawn point is moved along X by the attack distance.
-            if ((screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+            if (screen.Game_Manager.GameLevelSettings.Bonus)
                 position.X +=  DistBarcosAtaque;
 
             Convertir(position);
 
             
             // Outside bonus levels the ship starts out facing the origin.
-            if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+            if (!screen.Game_Manager.GameLevelSettings.Bonus)
                 Orientarce(Vector2.Zero, MathHelper.TwoPi);
 
             // en caso de ser el boss
@@ -1221,13 +1221,13 @@ namespace PiratesAttack.PhysicObjects
             {
                 // A boss reused on a later level flies the flag of its new setting.
                 pathBandera = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/" + BossSetting.Bandera;
-                Bandera = (screen as GameplayScreen).Game_Manager.Content.Load<Texture2D>(pathBandera);
+                Bandera = screen.Game_Manager.Content.Load<Texture2D>(pathBandera);
 
                 // Boss ships ignore collisions with every enemy cannonball that is in the pool at
                 // spawn time; a cannonball created later is excluded where it is made.
-                for (int i = 0; i < (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles.Count; i++)
+                for (int i = 0; i < screen.Game_Manager.BallBarcosProyectiles.Count; i++)
                     GameManager.DisableCollisions(PhysicsBody,
-                     (screen as GameplayScreen).Game_Manager.BallBarcosProyectiles[i].PhysicsBody);
+                     screen.Game_Manager.BallBarcosProyectiles[i].PhysicsBody);
             }
         }
  
@@ -1267,22 +1267,22 @@ namespace PiratesAttack.PhysicObjects
             ConvertirenPartes();
 
             // si el jugador no tiene camara hacerlo lur
-            if (!(screen as GameplayScreen).Game_Manager.GameLevelSettings.Bonus)
+            if (!screen.Game_Manager.GameLevelSettings.Bonus)
             {
-                if (!(screen as GameplayScreen).Game_Manager.jugador.HasCamera)
+                if (!screen.Game_Manager.jugador.HasCamera)
                     SetCamara();
             }
 
-            float distancia = Vector3.Distance(body.Position, (screen as GameplayScreen).Camera_Manager.ActiveCamera.Position);
-            (screen as GameplayScreen).Game_Manager.PlaySound3D("Explosion", distancia);
+            float distancia = Vector3.Distance(body.Position, screen.Camera_Manager.ActiveCamera.Position);
+            screen.Game_Manager.PlaySound3D("Explosion", distancia);
 
             // meter oro y puntos por haber destruido un barco.
-            (screen as GameplayScreen).Game_Manager.screenSprites.
+            screen.Game_Manager.screenSprites.
                EntrarOro(10);
-            (screen as GameplayScreen).Game_Manager.screenSprites.
+            screen.Game_Manager.screenSprites.
                    EntrarScore(10);
 
-            (screen as GameplayScreen).Game_Manager.PlaySound3D("Barco Destruccion F", distancia);
+            screen.Game_Manager.PlaySound3D("Barco Destruccion F", distancia);
         }
         #endregion
     }
