@@ -82,7 +82,7 @@ namespace PiratesAttack.PhysicObjects
                         if (contact.SkinInfo.Skin1 != null && contact.SkinInfo.Skin1.Owner != null)
                         { nIsPirates++; }
 
-                        bool b = false;
+                        bool hitEnemyIsland = false;
 
                         // A Skin1 with no owner, or one whose owner carries a TerrenoManaguer as
                         // ExternalData, counts toward the enemy island.
@@ -90,18 +90,18 @@ namespace PiratesAttack.PhysicObjects
                         {
                             if (contact.SkinInfo.Skin1.Owner == null)
                             {
-                                b = true;
+                                hitEnemyIsland = true;
                             }
                             else if (contact.SkinInfo.Skin1.Owner.ExternalData != null)
                             {
                                 if (contact.SkinInfo.Skin1.Owner.ExternalData is TerrenoManaguer)
                                 {
-                                    b = true;
+                                    hitEnemyIsland = true;
                                 }
                             }
                         }
 
-                        if (b)
+                        if (hitEnemyIsland)
                         { nIsEnemyIsland++; }
                     }
 

@@ -27,13 +27,13 @@ namespace PiratesAttack.PhysicObjects
         }
 
         /// <summary>
-        /// Devuelve este arbol cuando se pide uno (flag) y esta a distLimit o mas de la camara;
-        /// si no, null.
+        /// Devuelve este arbol cuando se pide uno (buscarLejano) y esta a distLimit o mas de la
+        /// camara; si no, null.
         /// </summary>
-        public Tree Update(GameTime gameTime, float distLimit, bool flag)
+        public Tree Update(GameTime gameTime, float distLimit, bool buscarLejano)
         {
             BaseCamera camera = screen.Camera_Manager.ActiveCamera;
-            if (!flag || Vector3.Distance(camera.Position, position) < distLimit)
+            if (!buscarLejano || Vector3.Distance(camera.Position, position) < distLimit)
                 return null;
             targetCam = position + Vector3.Up * 2f;
             posCam = targetCam + Vector3.Normalize(camera.Position - position) * 8f;

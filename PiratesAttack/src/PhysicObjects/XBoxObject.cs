@@ -141,32 +141,32 @@ namespace PiratesAttack.PhysicObjects
         {
             // Mouse sensitivity works out to elapsed*10/80 radians per pixel: at 0.0167 s a
             // 10-pixel move changes yaw by about 0.021 rad, and it scales with frame time.
-            float elapsedTime = elapsedtime * 10;
+            float mouseTurnScale = elapsedtime * 10;
             MouseState mouseState = Mouse.GetState();
 
 
             // The window centre is the reference point: the cursor offset from it is this frame's
             // mouse movement.
-            int xMouse = (screen.Screen_Manager.Game.Window.ClientBounds.Width / 2);
-            int yMouse = (screen.Screen_Manager.Game.Window.ClientBounds.Height / 2);
+            int centerX = (screen.Screen_Manager.Game.Window.ClientBounds.Width / 2);
+            int centerY = (screen.Screen_Manager.Game.Window.ClientBounds.Height / 2);
 
 
-            if ((Math.Abs(mouseState.X - xMouse) > 0))
+            if ((Math.Abs(mouseState.X - centerX) > 0))
             {
-                Yaw -= elapsedTime / 80 * (mouseState.X - xMouse);
+                Yaw -= mouseTurnScale / 80 * (mouseState.X - centerX);
             }
 
-            if (Math.Abs(mouseState.Y - yMouse) > 0)
+            if (Math.Abs(mouseState.Y - centerY) > 0)
             {
                 // Kept between straight down and straight up, so the view never turns over.
-                Pitch = MathHelper.Clamp(Pitch - elapsedTime / 80 * (mouseState.Y - yMouse), -MathHelper.PiOver2, MathHelper.PiOver2);
+                Pitch = MathHelper.Clamp(Pitch - mouseTurnScale / 80 * (mouseState.Y - centerY), -MathHelper.PiOver2, MathHelper.PiOver2);
             }
 
 
             // The cursor is moved back to the centre every frame, so the next read measures only
             // new movement; without this the offset would build up and the view would keep
             // spinning.
-            Mouse.SetPosition(xMouse, yMouse);
+            Mouse.SetPosition(centerX, centerY);
 
             if (screen.Camera_Manager.ActiveCamera is ThirdPersonCamera)
             {

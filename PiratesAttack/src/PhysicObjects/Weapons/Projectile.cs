@@ -190,7 +190,7 @@ namespace PiratesAttack.PhysicObjects.Weapons
 
                 // The pre-move position is kept so the collision segment covers exactly the path
                 // travelled this frame.
-                Vector3 floorPosition = position;
+                Vector3 previousPosition = position;
 
 
                 // velocity is this frame's displacement, not a per-second rate. With target 300
@@ -207,17 +207,17 @@ namespace PiratesAttack.PhysicObjects.Weapons
 
                 // The segment starts at the old position and extends along this frame's
                 // displacement.
-                Segment segment = new Segment(floorPosition, velocity);
+                Segment segment = new Segment(previousPosition, velocity);
 
-                float outValue = 0f;
-                JigLibX.Collision.CollisionSkin in_skin2 = null;
-                Vector3 in_outLineEnd = new Vector3();
-                Vector3 in_outFracPoint = new Vector3();
-                (screen as GameplayScreen).physicSystem.CollisionSystem.SegmentIntersect(out outValue, out in_skin2, out in_outLineEnd, out in_outFracPoint, segment, null);
+                float frac = 0f;
+                JigLibX.Collision.CollisionSkin hitSkin = null;
+                Vector3 hitPosition = new Vector3();
+                Vector3 hitNormal = new Vector3();
+                (screen as GameplayScreen).physicSystem.CollisionSystem.SegmentIntersect(out frac, out hitSkin, out hitPosition, out hitNormal, segment, null);
 
                 // Any skin hit by the segment ends the flight. Explosion and smoke bursts spawn at
                 // the new position, carrying the frame displacement as their velocity.
-                if (in_skin2 != null)
+                if (hitSkin != null)
                 {
                     for (int i = 0; i < numExplosionParticles; i++)
                         explosionParticles.AddParticle(position, velocity);
@@ -228,9 +228,9 @@ namespace PiratesAttack.PhysicObjects.Weapons
 
                     // Only bodies with ExternalData are pushed. Their velocity is replaced, not
                     // added to, by 100 units per second along the missile's heading.
-                    if (in_skin2.Owner != null && in_skin2.Owner.ExternalData != null)
+                    if (hitSkin.Owner != null && hitSkin.Owner.ExternalData != null)
                     {
-                        in_skin2.Owner.Velocity = Vector3.Normalize(target - position) * 100.0f;
+                        hitSkin.Owner.Velocity = Vector3.Normalize(target - position) * 100.0f;
                     }
                     Ended = true;
                     return false;
