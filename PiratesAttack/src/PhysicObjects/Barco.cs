@@ -23,7 +23,7 @@ namespace PiratesAttack.PhysicObjects
     /// Enemy ship that can be reused from a pool. It owns one box collision body while it is whole,
     /// and one body per non-cannon mesh once it breaks apart.
     /// </summary>
-    public class Barco : PhysicObjects.PhysicObject, IReusableObject
+    public class Barco : PhysicObject, IReusableObject
     {
         #region Fields
 
@@ -238,8 +238,8 @@ namespace PiratesAttack.PhysicObjects
                         
                         // Extraemos los indices
                         if (mmp.IndexBuffer.IndexElementSize != IndexElementSize.SixteenBits)
-                            throw new Exception(String.Format("Model uses 32-bit indices, " +
-                                "which are not supported."));
+                            throw new Exception("Model uses 32-bit indices, " +
+                                "which are not supported.");
                             
 
                         short[] indices = new short[mmp.PrimitiveCount * 3];
@@ -247,7 +247,7 @@ namespace PiratesAttack.PhysicObjects
                         // indices take two bytes each. The element count is three indices per
                         // triangle. For example, StartIndex 30 with PrimitiveCount 10 reads 30
                         // shorts starting at byte 60.
-                        mmp.IndexBuffer.GetData<short>((mmp.StartIndex) * 2, indices,0, mmp.PrimitiveCount * 3);
+                        mmp.IndexBuffer.GetData<short>(mmp.StartIndex * 2, indices,0, mmp.PrimitiveCount * 3);
 
                         // Extraemos todos los triangulos de los poligonos
                         TriangleVertexIndices[] triangleVertexIndices = new TriangleVertexIndices[mmp.PrimitiveCount];
@@ -293,7 +293,7 @@ namespace PiratesAttack.PhysicObjects
                 body.MoveTo(box.GetCentre() + position, Matrix.Identity);
 
                 // Hacemos no-colisionable por mapa
-                if (((screen as GameplayScreen).terreno != null)) 
+                if ((screen as GameplayScreen).terreno != null) 
                 (screen as GameplayScreen).terreno.DesactivarBodyCollisionsCon(body);
 
                 body.EnableBody();
@@ -336,7 +336,7 @@ namespace PiratesAttack.PhysicObjects
             {
 
                 // si lo encuentra lo ignora sino genera el body                  
-                if (!mesh.Name.ToString().ToUpper().StartsWith("R_") && !mesh.Name.ToString().ToUpper().StartsWith("L_"))
+                if (!mesh.Name.ToUpper().StartsWith("R_") && !mesh.Name.ToUpper().StartsWith("L_"))
                 {
                     // nueva matriz de traslacion para cada parte del barco
                     Matrix localWorld = Matrix.Identity;
@@ -344,12 +344,12 @@ namespace PiratesAttack.PhysicObjects
                     if (body.CollisionSkin != null)
                         localWorld = boneTransforms[mesh.ParentBone.Index]
                             * Matrix.CreateTranslation(new Vector3(0
-                , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                         * body.CollisionSkin.GetPrimitiveLocal(0).Transform.Orientation * body.Orientation * Matrix.CreateTranslation(body.Position);
                     else
                         localWorld = boneTransforms[mesh.ParentBone.Index]
                             * Matrix.CreateTranslation(new Vector3(0
-                , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                         * body.Orientation * Matrix.CreateTranslation(body.Position);
 
                     // The baked world matrix overwrites the bone transform. Drawing while breaking
@@ -378,11 +378,11 @@ namespace PiratesAttack.PhysicObjects
 
                         // Extraemos los indices
                         if (mmp.IndexBuffer.IndexElementSize != IndexElementSize.SixteenBits)
-                            throw new Exception(String.Format("Model uses 32-bit indices, " +
-                                "which are not supported."));
+                            throw new Exception("Model uses 32-bit indices, " +
+                                "which are not supported.");
 
                         short[] indices = new short[mmp.PrimitiveCount * 3];
-                        mmp.IndexBuffer.GetData<short>((mmp.StartIndex) * 2, indices, 0, mmp.PrimitiveCount * 3);
+                        mmp.IndexBuffer.GetData<short>(mmp.StartIndex * 2, indices, 0, mmp.PrimitiveCount * 3);
 
                         // Extraemos todos los triangulos de los poligonos
                         TriangleVertexIndices[] triangleVertexIndices = new TriangleVertexIndices[mmp.PrimitiveCount];
@@ -457,10 +457,10 @@ namespace PiratesAttack.PhysicObjects
                     // The speed falls as the piece's volume grows. For example, a volume of 50
                     // gives 4 - 0.5 = 3.5 units per second. Any volume above 400 makes the speed
                     // negative, so the piece moves backwards.
-                    parte.Velocity = rumbo*(4f - ((Primitive)box).GetVolume()/100f);
+                    parte.Velocity = rumbo*(4f - box.GetVolume()/100f);
 
                     // Hacemos no-colisionable por mapa
-                    if (((screen as GameplayScreen).terreno != null))
+                    if ((screen as GameplayScreen).terreno != null)
                     (screen as GameplayScreen).terreno.DesactivarBodyCollisionsCon(parte);
 
                     parte.EnableBody();
@@ -591,7 +591,7 @@ namespace PiratesAttack.PhysicObjects
                     {
                         // A piece that has sunk below Y = -7 is disabled. The ship is only
                         // finished when every piece is disabled.
-                        if ((parte.Position.Y <= -7))
+                        if (parte.Position.Y <= -7)
                         {
                             parte.DisableBody();
                         }
@@ -639,13 +639,13 @@ namespace PiratesAttack.PhysicObjects
                                 if (body.CollisionSkin != null)
                                     localWorld = boneTransforms[mesh.ParentBone.Index]
                                         * Matrix.CreateTranslation(new Vector3(0
-                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                                     * body.CollisionSkin.GetPrimitiveLocal(0).Transform.Orientation *
                                      body.Orientation * Matrix.CreateTranslation(body.Position);
                                 else
                                     localWorld = boneTransforms[mesh.ParentBone.Index]
                                         * Matrix.CreateTranslation(new Vector3(0
-                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                                     * body.Orientation * Matrix.CreateTranslation(body.Position);
 
 
@@ -904,8 +904,8 @@ namespace PiratesAttack.PhysicObjects
                     foreach (ModelMesh mesh in model.Meshes)
                     {
                         // si lo encuentra lo ignora sino genera el body                           
-                        if (!mesh.Name.ToString().ToUpper().StartsWith("R_") 
-                            && !mesh.Name.ToString().ToUpper().StartsWith("L_"))
+                        if (!mesh.Name.ToUpper().StartsWith("R_") 
+                            && !mesh.Name.ToUpper().StartsWith("L_"))
                         {
                             if (ModoDestruccion)
                             {
@@ -935,13 +935,13 @@ namespace PiratesAttack.PhysicObjects
                                     if (body.CollisionSkin != null)
                                         localWorld = boneTransforms[mesh.ParentBone.Index]
                                             * Matrix.CreateTranslation(new Vector3(0
-                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                                     * body.CollisionSkin.GetPrimitiveLocal(0).Transform.Orientation *
                                      body.Orientation * Matrix.CreateTranslation(body.Position);
                                     else
                                         localWorld = boneTransforms[mesh.ParentBone.Index]
                                             * Matrix.CreateTranslation(new Vector3(0
-                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 2, 0))
+                            , -(body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 2, 0))
                                     * body.Orientation * Matrix.CreateTranslation(body.Position);
                                 }
                             }
@@ -1046,12 +1046,10 @@ namespace PiratesAttack.PhysicObjects
                     }
 
 
-                    Matrix World = Matrix.Identity;
-
                     BaseCamera camera = screen.Camera_Manager.ActiveCamera;
 
-                    Vector3 ScreenPosition = this.screen.Screen_Manager.Game.GraphicsDevice.Viewport.Project(body.Position + (Vector3.UnitY) * (body.CollisionSkin.GetPrimitiveLocal(0) as JigLibX.Geometry.Box).SideLengths.Y / 1.5f,
-                        camera.Projection, camera.View, World);
+                    Vector3 ScreenPosition = this.screen.Screen_Manager.Game.GraphicsDevice.Viewport.Project(body.Position + Vector3.UnitY * (body.CollisionSkin.GetPrimitiveLocal(0) as Box).SideLengths.Y / 1.5f,
+                        camera.Projection, camera.View, Matrix.Identity);
 
 
                     screen.Screen_Manager.SpriteBatch.DrawString(screen
@@ -1155,7 +1153,7 @@ namespace PiratesAttack.PhysicObjects
 
 
         #region IReusable Object
-        ReusableObjectStates state = new ReusableObjectStates();
+        ReusableObjectStates state = ReusableObjectStates.Activo;
 
         public ReusableObjectStates State
         {
