@@ -8,7 +8,7 @@ namespace PiratesAttack.Particle3D
     /// </summary>
     class FireParticleSystem : ParticleSystem
     {
-        public FireParticleSystem(Screens.GameScreen screen, IEContentManager content) : base(screen, content) { }
+        public FireParticleSystem(GameScreen screen, IEContentManager content) : base(screen, content) { }
         /// <summary>
         /// Setting up the coustomizable list of particle settings.
         /// </summary>

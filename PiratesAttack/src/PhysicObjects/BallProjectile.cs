@@ -39,7 +39,7 @@ namespace PiratesAttack.PhysicObjects
         /// Starts in the Final state with the body disabled, so a new ball neither simulates nor
         /// draws until PonerenEstadoInicial launches it.
         /// </summary>
-        public BallProjectile(PiratesAttack.Screens.GameScreen screen, Model model, float radius, Matrix orientation, Vector3 position)
+        public BallProjectile(GameScreen screen, Model model, float radius, Matrix orientation, Vector3 position)
             : base(screen, model, radius, orientation, position)
         {
             PonerenEstadoFinal();
@@ -51,7 +51,7 @@ namespace PiratesAttack.PhysicObjects
             trailEmitter = new ParticleEmitter(screen.Game_Manager.projectileTrailParticles, trailParticlesPerSecond, body.Position);
         }
 
-        public void IniciarBallLevel(PiratesAttack.Screens.GameScreen screen)
+        public void IniciarBallLevel(GameScreen screen)
         {
             this.screen = screen;
         }
@@ -150,19 +150,14 @@ namespace PiratesAttack.PhysicObjects
         private void UpdateCameraPosition(float elapsedtime)
         {
 
-            // Scaled by elapsed time so the speed is frame-rate independent, e.g. 0.016 s gives
-            // 0.16.
-            float positionSpeed = elapsedtime * 10.0f;
-
             if (screen.Camera_Manager.ActiveCamera is ThirdPersonCamera) 
             {
 				ThirdPersonCamera chaseCamera = screen.Camera_Manager.ActiveCamera as ThirdPersonCamera;
 				
 				if (chaseCamera != null) {
-					Microsoft.Xna.Framework.Vector3 p = body.Position;
 					// Offset is given in the ball's local axes: X along strafe, Y along up, Z
 					// along heading.
-					chaseCamera.ChasePosition = p + cameraOffsetActual.X * StrafeVector + cameraOffsetActual.Y * UpVector + cameraOffsetActual.Z * HeadingVector;
+					chaseCamera.ChasePosition = body.Position + cameraOffsetActual.X * StrafeVector + cameraOffsetActual.Y * UpVector + cameraOffsetActual.Z * HeadingVector;
 					chaseCamera.ChaseDirection = HeadingVector;
 				}
 			}

@@ -8,7 +8,7 @@ namespace PiratesAttack.PhysicObjects {
 
         public bool HasCamera;
 
-        protected static System.Random random = new System.Random();
+        protected static Random random = new Random();
         protected Vector3[] ChaseOffsetPosition;
 
         private Vector3 headingVec;
@@ -118,7 +118,7 @@ namespace PiratesAttack.PhysicObjects {
         }
 
         protected BoundingBox GetBoundingBox() {
-            Vector3[] corners = new Vector3[8];
+            Vector3[] corners;
             (PhysicsBody.CollisionSkin.GetPrimitiveNewWorld(0) as JigLibX.Geometry.Box).GetCornerPoints(out corners);
             return BoundingBox.CreateFromPoints(corners);
         }

@@ -180,7 +180,7 @@ namespace PiratesAttack.PhysicObjects
                                 effect.Parameters["LightPos1"].SetValue(screen.Game_Manager.sun.sunPosition);
                                 // Second light sits 500 units along +X from the sun, since
                                 // subtracting (-500,0,0) adds 500 to X.
-                                effect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - (new Vector3(-500, 0, 0)));
+                                effect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - new Vector3(-500, 0, 0));
                                 if (mesh.Name.StartsWith("isla"))
                                 {
                                     // Meshes named isla use the textured technique; all others use
@@ -294,7 +294,6 @@ namespace PiratesAttack.PhysicObjects
             // Ownership is set before the position update, because Update only moves the camera
             // while HasCamera is true.
             HasCamera = true;
-            BaseCamera camera = screen.Camera_Manager.ActiveCamera;
             //activar la camara en primera persona si no es la activa
             if (!(screen.Camera_Manager.ActiveCamera is FirstPersonCamera)) screen.Camera_Manager.SetActiveCamera("fpCamera");
             UpdateCameraPosition();

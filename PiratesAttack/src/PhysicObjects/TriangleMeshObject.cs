@@ -83,7 +83,7 @@ namespace PiratesAttack.PhysicObjects
                         // Only 16-bit indices are read, so larger meshes throw instead of being
                         // misread.
                         if (part.IndexBuffer.IndexElementSize != IndexElementSize.SixteenBits)
-                            throw new Exception(string.Format("Model uses 32-bit indices, which are not supported."));
+                            throw new Exception("Model uses 32-bit indices, which are not supported.");
 
                         ushort[] source = new ushort[part.PrimitiveCount * 3];
                         // StartIndex is given in indices, so multiplying by 2 turns it into a byte

@@ -114,7 +114,7 @@ namespace PiratesAttack.PhysicObjects
         public override void Update(GameTime gametime)
         {
             //Set the object looking in the direction of motion (X+).
-            body.SetOrientation(Matrix.Identity * Matrix.CreateRotationY(Yaw));
+            body.SetOrientation(Matrix.CreateRotationY(Yaw));
             NormalizeBaseVectors();
 
             // ElapsedGameTime ticks are 100 ns units, so dividing by 10,000,000 gives seconds; a
@@ -147,11 +147,11 @@ namespace PiratesAttack.PhysicObjects
 
             // The window centre is the reference point: the cursor offset from it is this frame's
             // mouse movement.
-            int centerX = (screen.Screen_Manager.Game.Window.ClientBounds.Width / 2);
-            int centerY = (screen.Screen_Manager.Game.Window.ClientBounds.Height / 2);
+            int centerX = screen.Screen_Manager.Game.Window.ClientBounds.Width / 2;
+            int centerY = screen.Screen_Manager.Game.Window.ClientBounds.Height / 2;
 
 
-            if ((Math.Abs(mouseState.X - centerX) > 0))
+            if (Math.Abs(mouseState.X - centerX) > 0)
             {
                 Yaw -= mouseTurnScale / 80 * (mouseState.X - centerX);
             }
@@ -218,8 +218,6 @@ namespace PiratesAttack.PhysicObjects
         /// <param name="gameTime">Tiempo que lleva el juego en el estado.</param>
         private void UpdateInput(GameTime gameTime)
         {
-            float seconds = (float)gameTime.ElapsedGameTime.Ticks / 10000000f;
-            
             if (HasCamera)
             {
                 lastKeyboardState = currentKeyboardState;
@@ -232,19 +230,14 @@ namespace PiratesAttack.PhysicObjects
                 if (currentKeyboardState.IsKeyDown(Keys.Up) || currentKeyboardState.IsKeyDown(Keys.W))
                 {
 
-                    Vector3 velocity = body.Velocity;
-                    // The velocity read on the previous line is overwritten; only the yaw-rotated
-                    // Right (+X) direction times Speed is kept, and the vertical velocity is
-                    // preserved so gravity and jumps carry on.
-                    velocity = Vector3.Transform(Vector3.Right, Matrix.CreateFromYawPitchRoll(Yaw, 0, 0));
+                    Vector3 velocity = Vector3.Transform(Vector3.Right, Matrix.CreateFromYawPitchRoll(Yaw, 0, 0));
                     velocity *= Speed;
                     body.Velocity = new Vector3(velocity.X, body.Velocity.Y, velocity.Z);
 
                 }else if ((currentKeyboardState.IsKeyDown(Keys.Down) || currentKeyboardState.IsKeyDown(Keys.S))) //Hacer que se mueva hacia atrás
                 {
 
-                    Vector3 velocity = body.Velocity;
-                    velocity = Vector3.Transform(Vector3.Left, Matrix.CreateFromYawPitchRoll(Yaw, 0, 0));
+                    Vector3 velocity = Vector3.Transform(Vector3.Left, Matrix.CreateFromYawPitchRoll(Yaw, 0, 0));
                     velocity *= Speed;
                     body.Velocity = new Vector3(velocity.X, body.Velocity.Y, velocity.Z);
 

@@ -145,7 +145,7 @@ namespace PiratesAttack.PhysicObjects.Weapons
             {
                 if (targetfinal == Vector3.Zero) targetfinal = ptargetfinal;
 
-                elapsedTimeAire += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                elapsedTimeAire += timeDelta;
 
                 if (elapsedTimeAire > .5)
                 {
@@ -209,10 +209,10 @@ namespace PiratesAttack.PhysicObjects.Weapons
                 // displacement.
                 Segment segment = new Segment(previousPosition, velocity);
 
-                float frac = 0f;
-                JigLibX.Collision.CollisionSkin hitSkin = null;
-                Vector3 hitPosition = new Vector3();
-                Vector3 hitNormal = new Vector3();
+                float frac;
+                JigLibX.Collision.CollisionSkin hitSkin;
+                Vector3 hitPosition;
+                Vector3 hitNormal;
                 (screen as GameplayScreen).physicSystem.CollisionSystem.SegmentIntersect(out frac, out hitSkin, out hitPosition, out hitNormal, segment, null);
 
                 // Any skin hit by the segment ends the flight. Explosion and smoke bursts spawn at
@@ -300,7 +300,7 @@ namespace PiratesAttack.PhysicObjects.Weapons
                         if (screen != null)
                         {
                             // The shader takes fog-enabled as 1 or 0 rather than as a bool.
-                            effect.Parameters["FogEnabled"].SetValue(screen.Game_Manager.niebla.FogEnabled == true ? 1 : 0);
+                            effect.Parameters["FogEnabled"].SetValue(screen.Game_Manager.niebla.FogEnabled ? 1 : 0);
                             effect.Parameters["FogStart"].SetValue(screen.Game_Manager.niebla.FogStart);
                             effect.Parameters["FogEnd"].SetValue(screen.Game_Manager.niebla.FogEnd);
                             effect.Parameters["FogColor"].SetValue(screen.Game_Manager.niebla.FogColor.ToVector3());
