@@ -210,7 +210,7 @@ namespace PiratesAttack.PhysicObjects
                                 // subtracting (-500,0,0) adds 500 to X.
                                 currentEffect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - new Vector3(-500, 0, 0));
                                 // Ambient Color
-                                currentEffect.Parameters["ambientColor"].SetValue(new Vector4(1f, 1f, 1f, 1f));
+                                currentEffect.Parameters["ambientColor"].SetValue(Vector4.One);
                             }
                             currentEffect.Parameters["EyePosition"].SetValue(camera.Position);
                             currentEffect.Parameters["World"].SetValue(worldTransform);

@@ -812,9 +812,9 @@ namespace PiratesAttack.PhysicObjects
                 else // si estoy en el modo bonus soy autonomo, avanzo por mi cuenta
                 {
                     // The ship turns straight toward a point mirrored at -2 times its start Z,
-                    // with a turn step of about one full circle.
+                    // with a turn step of one full circle.
                     Orientarce(new Vector2(posicionInicial.X, 
-                        -2.0f * posicionInicial.Z), 6.28f);
+                        -2.0f * posicionInicial.Z), MathHelper.TwoPi);
 
                     // obtener la direccion a la que apunta el barco                 
                     Vector3 rumbo = Vector3.Transform(direccion, this.body.Orientation);

@@ -192,7 +192,7 @@ namespace PiratesAttack.PhysicObjects
                         effect.Parameters["FogColor"].SetValue(screen.Game_Manager.niebla.FogColor.ToVector3());
                         effect.Parameters["LightPos1"].SetValue(screen.Game_Manager.sun.sunPosition);
                         effect.Parameters["LightPos2"].SetValue(screen.Game_Manager.sun.sunPosition - new Vector3(-500, 0, 0));
-                        effect.Parameters["ambientColor"].SetValue(new Vector4(1f, 1f, 1f, 1f));
+                        effect.Parameters["ambientColor"].SetValue(Vector4.One);
                     }
                     effect.Parameters["EyePosition"].SetValue(camera.Position);
                     effect.Parameters["World"].SetValue(boneTransforms[mesh.ParentBone.Index] * (mesh.Name.StartsWith("Canon") ? tubo : cuerpo));

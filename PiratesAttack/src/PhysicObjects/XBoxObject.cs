@@ -117,9 +117,7 @@ namespace PiratesAttack.PhysicObjects
             body.SetOrientation(Matrix.CreateRotationY(Yaw));
             NormalizeBaseVectors();
 
-            // ElapsedGameTime ticks are 100 ns units, so dividing by 10,000,000 gives seconds; a
-            // 60 fps frame of 166,667 ticks gives about 0.0167.
-            float seconds = (float)gametime.ElapsedGameTime.Ticks / 10000000f;
+            float seconds = gametime.ElapsedGameTime.Ticks / (float)TimeSpan.TicksPerSecond;
 
             if (HasCamera)
             {
