@@ -67,7 +67,7 @@ namespace PiratesAttack.Screens
             Texture2D oroBG = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/r3");
 
             //Cargamos las texturas de las entrdas 
-            Texture2D turretcollStinger, turretcollStingerGlow;
+            Texture2D turretcollStinger, turretcollStingerOFF;
             Texture2D SIbarrage, SIbarrageOFF;
             Texture2D seage, seageOFF;
             Texture2D firewall, firewallOFF;
@@ -80,7 +80,7 @@ namespace PiratesAttack.Screens
 
 
             turretcollStinger = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "CannonStore/Cannon1ON");
-            turretcollStingerGlow = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "CannonStore/Cannon1OFF");
+            turretcollStingerOFF = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "CannonStore/Cannon1OFF");
 
             seage = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "CannonStore/Cannon2ON");
             seageOFF = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "CannonStore/Cannon2OFF");
@@ -123,7 +123,7 @@ namespace PiratesAttack.Screens
             lstSincompra.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Back"));
 
             //Creamos los cañones
-            ImageButton turretcollStingerOption = new ImageButton(turretcollStingerGlow, turretcollStinger);
+            ImageButton turretcollStingerOption = new ImageButton(turretcollStingerOFF, turretcollStinger);
             ImageButton seageOption = new ImageButton(seageOFF, seage);
             ImageButton SIbarrageOption = new ImageButton(SIbarrageOFF, SIbarrage);
             ImageButton firewallOption = new ImageButton(firewallOFF, firewall);

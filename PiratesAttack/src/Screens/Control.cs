@@ -92,9 +92,9 @@ namespace PiratesAttack.Screens
             // transition.
             color *= screen.TransitionAlpha;
 
-            ScreenManager scrnman = screen.Screen_Manager;
-            SpriteBatch spriteBatch = scrnman.SpriteBatch;
-            SpriteFont font = scrnman.Font;
+            ScreenManager screenManager = screen.Screen_Manager;
+            SpriteBatch spriteBatch = screenManager.SpriteBatch;
+            SpriteFont font = screenManager.Font;
 
             // The origin is half a line down, so Position marks the text's left edge at its
             // vertical center.

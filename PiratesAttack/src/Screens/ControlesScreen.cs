@@ -44,18 +44,18 @@ namespace PiratesAttack.Screens
 
             PadsInfo pad = new PadsInfo(elements);
 
-            Image Im = new Image(controles);
+            Image image = new Image(controles);
 
             // The image is centred horizontally and moved 100 pixels above the top edge. The pad
             // legend is placed under it, also shifted up by 100 so it lines up with the image's
             // bottom edge.
-            Vector2 pos = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - Im.GetWidth(this) / 2, -100);
-            Im.Position = pos;
+            Vector2 pos = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - image.GetWidth(this) / 2, -100);
+            image.Position = pos;
 
-            Vector2 pos1 = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - pad.GetWidth(this) / 2, Im.GetHeight(this) - 100);
+            Vector2 pos1 = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - pad.GetWidth(this) / 2, image.GetHeight(this) - 100);
             pad.Position = pos1;
 
-            MenuEntries.Add(Im);
+            MenuEntries.Add(image);
             MenuEntries.Add(pad);
         }
 

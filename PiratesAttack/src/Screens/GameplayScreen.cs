@@ -149,11 +149,11 @@ namespace PiratesAttack.Screens
             DepthFormat depthFormat = pp.DepthStencilFormat;
 
             string newmodel2 = GameAssetsPath.MODELS_PATH + "Barcos/galeon";
-            Model newmodel = Game_Manager.Content.Load<Model>(newmodel2);
+            Model barcoModel = Game_Manager.Content.Load<Model>(newmodel2);
             
             
             Model cannonball = Game_Manager.Content.Load<Model>(GameAssetsPath.MODELS_PATH + "CannonsBall/ball");
-            Texture2D tex = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/mapmarco");
+            Texture2D mapMarco = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/mapmarco");
             
 
             Texture2D spcannon = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "maps/sprits/spcannon");
@@ -162,9 +162,9 @@ namespace PiratesAttack.Screens
             Texture2D spcpreSel = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "maps/sprits/spcpreSel");
             Texture2D jugador = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "maps/sprits/jugador");
             Texture2D piratas = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "maps/sprits/calavera_pirata");
-            Texture2D life = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/LifeBar");
+            Texture2D lifeBar = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/LifeBar");
 
-            Texture2D barlife = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/Life");
+            Texture2D life = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/Life");
             Texture2D r3 = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/r3");
             Texture2D r1 = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/R1");
             Texture2D texttime = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/time");
@@ -241,12 +241,12 @@ namespace PiratesAttack.Screens
 
 
                 if (Game_Manager.mapa == null)
-                    Game_Manager.mapa = new Mapa(this, tex, isla, piratas, spcSel, spcpreSel, jugador, spcannon, spcannonB, postEffect, varX, varY, posx, posy);
+                    Game_Manager.mapa = new Mapa(this, mapMarco, isla, piratas, spcSel, spcpreSel, jugador, spcannon, spcannonB, postEffect, varX, varY, posx, posy);
                 else
                     Game_Manager.mapa.IniciarMapLevel(this,isla, varX, varY, posx, posy);
 
                 if (Game_Manager.screenSprites == null)
-                    Game_Manager.screenSprites = new ScreenSprites(this, life, r3, barlife, cofre,r1b,rlight, r1, texttime, texstartalert, postEffect);
+                    Game_Manager.screenSprites = new ScreenSprites(this, lifeBar, r3, life, cofre,r1b,rlight, r1, texttime, texstartalert, postEffect);
                 else
                     Game_Manager.screenSprites.IniciarScreenSpritesLevel(this);
 
@@ -331,11 +331,11 @@ namespace PiratesAttack.Screens
                 long barcosacrear = (cantbarcosapar-Game_Manager.Barcos.Count);
                 for (int i = 0; i < barcosacrear; i++)
                 {
-                    int f = randomangle.Next(0, 360);
-                    Vector3 cfgs = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(f)));
-                    cfgs *= 350;
+                    int angulo = randomangle.Next(0, 360);
+                    Vector3 posicion = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(angulo)));
+                    posicion *= 350;
                    
-                    Barco b = new Barco(this, newmodel, cannonball, new Vector3(cfgs.X, Game_Manager.water.PhysicsBody.Position.Y, cfgs.Z), 1, Game_Manager.DistBarcosAtaque,Game_Manager.Content);
+                    Barco b = new Barco(this, barcoModel, cannonball, new Vector3(posicion.X, Game_Manager.water.PhysicsBody.Position.Y, posicion.Z), 1, Game_Manager.DistBarcosAtaque,Game_Manager.Content);
                     Game_Manager.Barcos.Add(b);
                 }
             }
@@ -350,13 +350,13 @@ namespace PiratesAttack.Screens
             if (barcobosssetting!=null && barcoboss==null)
             {
                 string newmodel2boss = GameAssetsPath.MODELS_PATH + "Barcos/galeonboss";
-                Model newmodelboss = Game_Manager.Content.Load<Model>(newmodel2boss);
+                Model barcoBossModel = Game_Manager.Content.Load<Model>(newmodel2boss);
                
-                int f = randomangle.Next(-180, 180);
-                Vector3 cfgs = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(f)));
-                cfgs *= 300;
+                int angulo = randomangle.Next(-180, 180);
+                Vector3 posicion = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(angulo)));
+                posicion *= 300;
  
-                barcoboss = new Barco(this, newmodelboss, cannonball, new Vector3(cfgs.X, Game_Manager.water.PhysicsBody.Position.Y, cfgs.Z), Game_Manager.DistBarcosAtaque, barcobosssetting, Game_Manager.Content);
+                barcoboss = new Barco(this, barcoBossModel, cannonball, new Vector3(posicion.X, Game_Manager.water.PhysicsBody.Position.Y, posicion.Z), Game_Manager.DistBarcosAtaque, barcobosssetting, Game_Manager.Content);
                 Game_Manager.Barcos.Add(barcoboss);
                 NivelconBoss = true;
             }
@@ -613,10 +613,10 @@ namespace PiratesAttack.Screens
                              if (barcoboss != null && !BossEnAccion)
                              {
                                  BossEnAccion = true;
-                                 int f = randomangle.Next(-180, 180);
-                                 Vector3 cfgs = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(f)));
-                                 cfgs *= 350;
-                                 barcoboss.PonerenEstadoInicial(cfgs);
+                                 int angulo = randomangle.Next(-180, 180);
+                                 Vector3 posicion = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(angulo)));
+                                 posicion *= 350;
+                                 barcoboss.PonerenEstadoInicial(posicion);
  
                              }
 
@@ -666,30 +666,30 @@ namespace PiratesAttack.Screens
                     if (tiempocreacionBarcos >= 5000)
                     {
                         tiempocreacionBarcos = 0;
-                        Barco a = Game_Manager.GetInactiveBarcoObject();
-                        if (a != null)
+                        Barco barco = Game_Manager.GetInactiveBarcoObject();
+                        if (barco != null)
                         {
                             if (Game_Manager.GetCountActiveBarcosObjects() < Game_Manager.GameLevelSettings.BarcosSession)
                             {
 
-                                Vector3 cfgs = Vector3.Zero;
+                                Vector3 posicion = Vector3.Zero;
 
                                 if (!Game_Manager.GameLevelSettings.Bonus)
                                 {
                                     // Regular ships spawn at angles from -120 up to 179 degrees,
                                     // 350 units out.
-                                    int f = randomangle.Next(-120, 180);
+                                    int angulo = randomangle.Next(-120, 180);
                                     
-                                    cfgs = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(f)));
-                                    cfgs *= 350;
-                                    a.PonerenEstadoInicial(cfgs);
+                                    posicion = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(angulo)));
+                                    posicion *= 350;
+                                    barco.PonerenEstadoInicial(posicion);
                                 }
                                 else
                                 {
                                     // On bonus levels the ships enter at a fixed point. X is the
                                     // ship's own attack distance and Z is -200.
-                                    cfgs = new Vector3(a.DistBarcosAtaque, 0, -200);
-                                    a.PonerenEstadoInicial(cfgs);
+                                    posicion = new Vector3(barco.DistBarcosAtaque, 0, -200);
+                                    barco.PonerenEstadoInicial(posicion);
                                 }
 
 
@@ -697,7 +697,7 @@ namespace PiratesAttack.Screens
                                 {
                                     // A spawned ship never collides with the ships' own
                                     // projectiles.
-                                    GameManager.DisableCollisions(a.PhysicsBody, proyectil.PhysicsBody);
+                                    GameManager.DisableCollisions(barco.PhysicsBody, proyectil.PhysicsBody);
                                 }
 
                                 Game_Manager.BarcosCreados++;
@@ -945,9 +945,7 @@ namespace PiratesAttack.Screens
                     Game_Manager.ResumeSongs();
 
 
-                PlayerIndex unu;
-
-                if (input.IsNewKeyPress(Keys.C, ControllingPlayer.Value, out unu))
+                if (input.IsNewKeyPress(Keys.C, ControllingPlayer.Value, out _))
                 {
                     Camera_Manager.SetActiveCamera("fpCamera");
                     Game_Manager.espectador.HasCamera = true;
@@ -955,7 +953,7 @@ namespace PiratesAttack.Screens
                         
                 }
 
-                if (input.IsNewKeyPress(Keys.V, ControllingPlayer.Value, out unu))
+                if (input.IsNewKeyPress(Keys.V, ControllingPlayer.Value, out _))
                 {
                     Camera_Manager.SetActiveCamera("followCamera");
                     Game_Manager.espectador.HasCamera = false;
@@ -1030,10 +1028,10 @@ namespace PiratesAttack.Screens
                 c.Draw(gameTime);
             }
 
-            foreach (Barco c in Game_Manager.Barcos)
+            foreach (Barco b in Game_Manager.Barcos)
             {
-                if(c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
-                   c.Draw(gameTime);
+                if(b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                   b.Draw(gameTime);
             }
 
             foreach (BallProjectile bb in Game_Manager.BallBarcosProyectiles)
@@ -1091,11 +1089,11 @@ namespace PiratesAttack.Screens
             {
                 Screen_Manager.SpriteBatch.Begin();
 
-                foreach (Barco c in Game_Manager.Barcos)
+                foreach (Barco b in Game_Manager.Barcos)
                 {
-                    if (c.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                    if (b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
                     {
-                        c.DrawSprites(gameTime);
+                        b.DrawSprites(gameTime);
                     }
                 }
 

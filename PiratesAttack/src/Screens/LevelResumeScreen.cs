@@ -53,20 +53,20 @@ namespace PiratesAttack.Screens
             Texture2D tx = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH+"Menu/WinBoard");
             imgBoard = new Image(tx);
 
-            List<Texture2D> txs = new  List<Texture2D>(8);
+            List<Texture2D> textures = new  List<Texture2D>(8);
 
             // Textures go in as pairs, each button icon followed by its caption, in the order A,
             // B, Y that HandleInput checks; add new pairs the same way.
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/AButtonON"));
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/NextLevel"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/AButtonON"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/NextLevel"));
 
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"));
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/MainMenu"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/MainMenu"));
 
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/YButtonON"));
-            txs.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Cannon Store"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/YButtonON"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Cannon Store"));
 
-            padsinfo = new PadsInfo(txs);
+            padsinfo = new PadsInfo(textures);
 
             // Centres the board horizontally, 20 pixels from the top: for a 1280-wide viewport and
             // a 600-wide board, x = 640 - 300 = 340.
@@ -107,7 +107,7 @@ namespace PiratesAttack.Screens
                 ExitScreen();
                 // Same order as the A branch: exit first, then load the background and main menu
                 // screens.
-                ConfirmQuitMessageBoxAccepted();
+                LoadMainMenu();
             }
             else if (input.IsNewKeyPress(Keys.Y, controllingPlayer, out playerIndex) ||
                input.IsNewButtonPress(Buttons.Y, controllingPlayer, out playerIndex))
@@ -124,7 +124,7 @@ namespace PiratesAttack.Screens
         #region Handle Input
 
         /// <summary>
-        /// Loads the main menu with a null player index, while ConfirmQuitMessageBoxAccepted passes
+        /// Loads the main menu with a null player index, while LoadMainMenu passes
         /// controllingPlayer.
         /// </summary>
         void GoMainMenuEntry_Selected(object sender, PlayerIndexEventArgs e)
@@ -146,7 +146,7 @@ namespace PiratesAttack.Screens
         /// Uses the loading screen to transition from the game
         /// back to the main menu screen.
         /// </summary>
-        void ConfirmQuitMessageBoxAccepted()
+        void LoadMainMenu()
         {
             LoadingScreen.Load(Screen_Manager, false, controllingPlayer, gameM: Game_Manager,camaraM: Camera_Manager,
                                screensToLoad: new GameScreen[] { new BackgroundScreen(Game_Manager, Camera_Manager),

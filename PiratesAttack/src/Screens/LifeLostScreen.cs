@@ -33,15 +33,15 @@ namespace PiratesAttack.Screens
 
             // The textures go in as A button, "Continue", B button, "MainMenu", the order PadsInfo
             // is given.
-            List<Texture2D> listt = new List<Texture2D>(4);
+            List<Texture2D> textures = new List<Texture2D>(4);
 
-            listt.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/AButtonON"));
-            listt.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Continue"));
-            listt.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"));
-            listt.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/MainMenu"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/AButtonON"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Continue"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"));
+            textures.Add(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/MainMenu"));
             
 
-            PadsInfo padsInfo = new PadsInfo(listt);
+            PadsInfo padsInfo = new PadsInfo(textures);
 
             Image imageEstrella = new Image(textureEstrella);
             Image imageYou = new Image(textureYou);

@@ -106,7 +106,7 @@ namespace PiratesAttack.Screens
                 infopad = new PadsInfo(infopadTextures);
 
                 Image imgFrame = new Image(framePic);
-                Image levelPic_ = new Image(levelPic);
+                Image imgLevel = new Image(levelPic);
                 loadingAnimimg = new ImageAnim(pgif,new Rectangle(0,0,76,76));
                 loadingimg = new Image(claw);
 
@@ -115,7 +115,7 @@ namespace PiratesAttack.Screens
                 // viewport and a 600-wide frame, its left edge is 640 - 300 + 80 = 420, and the
                 // level picture sits 20 pixels inside at x = 440, y = 135.
                 imgFrame.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgFrame.GetWidth(this) / 2 + 80, 50);
-                levelPic_.Position = new Vector2(imgFrame.Position.X + 20, 135);
+                imgLevel.Position = new Vector2(imgFrame.Position.X + 20, 135);
                 // The rest are centred and stacked: the animation starts at the frame's bottom,
                 // the loading image at the animation's bottom, and the pad hint 20 pixels below
                 // that. The hint is only placed here; it is added to the entries later.
@@ -136,7 +136,7 @@ namespace PiratesAttack.Screens
 
                 // This order matters, because PantallaCargada removes the first two entries by
                 // index on level 1.
-                MenuEntries.Add(levelPic_);
+                MenuEntries.Add(imgLevel);
                 MenuEntries.Add(imgFrame);
                 MenuEntries.Add(loadingAnimimg);
                 MenuEntries.Add(loadingimg);

@@ -35,7 +35,7 @@ namespace PiratesAttack.Screens
             float scale = 1 + pulsate * 0.05f * selectionFade;
 
             
-             Color color2 = color * screen.TransitionAlpha;
+             Color fadedColor = color * screen.TransitionAlpha;
 
             ScreenManager screenManager = screen.Screen_Manager;
 
@@ -48,12 +48,12 @@ namespace PiratesAttack.Screens
             Vector2 origin = new Vector2(0, font.LineSpacing / 2);
             // The shadow origin is one pixel off the text origin, so the shadow appears up and to
             // the left of the text.
-            Vector2 origin2 = new Vector2(1, font.LineSpacing/2+1);
+            Vector2 shadowOrigin = new Vector2(1, font.LineSpacing/2+1);
 
             if(sombra)
             spriteBatch.DrawString(font, Text, Position, new Color(33,33,33,155), 0,
-                                   origin2, scale, SpriteEffects.None, 0);
-            spriteBatch.DrawString(font, Text, Position, color2, 0,
+                                   shadowOrigin, scale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(font, Text, Position, fadedColor, 0,
                                    origin, scale, SpriteEffects.None, 0);
 
 

@@ -93,13 +93,12 @@ namespace PiratesAttack.Screens
                 ExitScreen();
                 // ExitScreen is called first so the screen starts closing before the whole game
                 // shuts down.
-                GoMainMenu();
+                ExitGame();
             }
         }
 
-        private void GoMainMenu()
+        private void ExitGame()
         {
-            // Despite the method name, this ends the game instead of going back to a menu.
             Screen_Manager.Game.Exit();
         }
 
