@@ -134,10 +134,10 @@ namespace PiratesAttack.Screens
             ImageButton superscannerOption = new ImageButton(superscannerOFF, superscanner);
 
             //Creamos los textos
-            txtcannonselLoadTime = new Texto(("LOADING TIME:"), Color.Gold, true);
-            txtcannonselDestruccion = new Texto(("DAMAGE:"), Color.Gold, true);
-            txtcannonselPrecio = new Texto(("PRICE:"), Color.Gold, true);
-            txtcannonselComprado = new Texto(("STATE:"), Color.Gold, true);
+            txtcannonselLoadTime = new Texto("LOADING TIME:", Color.Gold, true);
+            txtcannonselDestruccion = new Texto("DAMAGE:", Color.Gold, true);
+            txtcannonselPrecio = new Texto("PRICE:", Color.Gold, true);
+            txtcannonselComprado = new Texto("STATE:", Color.Gold, true);
 
             //Posicionar las entradas
             Vector2 position = new Vector2(240, 170);
@@ -272,8 +272,6 @@ namespace PiratesAttack.Screens
                         // CannonsSettings entry, so the price charged is the one just checked.
                         Game_Manager.CannonsSettings[selectedEntry].Comprado = true;
                         Game_Manager.Oro -= Game_Manager.CannonsSettings[selectedEntry].Costo;
-
-                        GameplayScreen gameplayScreen = Screen_Manager.GetPlayScreenifExist();
                     }
 
                 }
@@ -332,7 +330,7 @@ namespace PiratesAttack.Screens
             // Unlocked means index not above NivelActual; with NivelActual 2, cannons 0 to 2 show
             // BOUGHT or AVAILABLE and cannons 3 to 8 show LOCKED.
             if (selectedEntry <= Game_Manager.NivelActual) //Cañon desbloqueado
-                txtcannonselComprado.Text = "STATE:" + (Game_Manager.CannonsSettings[selectedEntry].Comprado == true ? "BOUGHT" : "AVAILABLE");
+                txtcannonselComprado.Text = "STATE:" + (Game_Manager.CannonsSettings[selectedEntry].Comprado ? "BOUGHT" : "AVAILABLE");
             else
                 txtcannonselComprado.Text = "STATE:LOCKED";
 

@@ -49,11 +49,9 @@ namespace PiratesAttack.Screens
             // The image is centred horizontally and moved 100 pixels above the top edge. The pad
             // legend is placed under it, also shifted up by 100 so it lines up with the image's
             // bottom edge.
-            Vector2 pos = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - image.GetWidth(this) / 2, -100);
-            image.Position = pos;
+            image.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - image.GetWidth(this) / 2, -100);
 
-            Vector2 pos1 = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - pad.GetWidth(this) / 2, image.GetHeight(this) - 100);
-            pad.Position = pos1;
+            pad.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - pad.GetWidth(this) / 2, image.GetHeight(this) - 100);
 
             MenuEntries.Add(image);
             MenuEntries.Add(pad);

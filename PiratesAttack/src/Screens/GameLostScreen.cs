@@ -42,8 +42,7 @@ namespace PiratesAttack.Screens
             if (content== null)
                 content = new IEContentManager(Screen_Manager.Game.Services, "");
 
-            Texture2D auxBoard = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "Menu/LostBoard");
-            imgBoard = new Image(auxBoard);
+            imgBoard = new Image(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "Menu/LostBoard"));
 
             // padsinfo
             
@@ -55,13 +54,11 @@ namespace PiratesAttack.Screens
             padsinfo = new PadsInfo(padsTextures);
 
             // position
-            Vector2 boardposition = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgBoard.GetWidth(this) / 2, 20);
-            imgBoard.Position = boardposition;
+            imgBoard.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgBoard.GetWidth(this) / 2, 20);
 
             // The hint's Y is the board's height plus 30, counted from the screen top rather than
             // from the board's top at 20, so the gap under the board's bottom edge is 10 pixels.
-            Vector2 padsinfoposition = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsinfo.GetWidth(this) / 2, imgBoard.GetHeight(this) + 30 );
-            padsinfo.Position = padsinfoposition;
+            padsinfo.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsinfo.GetWidth(this) / 2, imgBoard.GetHeight(this) + 30 );
             // add elements
             MenuEntries.Add(imgBoard);
             MenuEntries.Add(padsinfo);

@@ -141,15 +141,8 @@ namespace PiratesAttack.Screens
             Game_Manager.TiempoNivel = new TimeSpan(0, 60, 0);
             Game_Manager.BarcosCreados = 0;
             Game_Manager.BarcosDestruidos = 0;
-            PresentationParameters pp = Screen_Manager.Game.GraphicsDevice.PresentationParameters;
-            int backBufferWidth = pp.BackBufferWidth;
-            int backBufferHeight = pp.BackBufferHeight;
-            SurfaceFormat format = pp.BackBufferFormat;
 
-            DepthFormat depthFormat = pp.DepthStencilFormat;
-
-            string newmodel2 = GameAssetsPath.MODELS_PATH + "Barcos/galeon";
-            Model barcoModel = Game_Manager.Content.Load<Model>(newmodel2);
+            Model barcoModel = Game_Manager.Content.Load<Model>(GameAssetsPath.MODELS_PATH + "Barcos/galeon");
             
             
             Model cannonball = Game_Manager.Content.Load<Model>(GameAssetsPath.MODELS_PATH + "CannonsBall/ball");
@@ -253,20 +246,10 @@ namespace PiratesAttack.Screens
                 if(levelsettings.Bonus)
                 {
 
-                    string gollevelgo = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/go";
-                    string gollevelgo3 = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/3";
-                    string gollevelgo2 = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/2";
-                    string gollevelgo1 = GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/1";
-
-                    Texture2D numgo = Game_Manager.Content.Load<Texture2D>(gollevelgo);
-                    Texture2D numgo3 = Game_Manager.Content.Load<Texture2D>(gollevelgo3);
-                    Texture2D numgo2 = Game_Manager.Content.Load<Texture2D>(gollevelgo2);
-                    Texture2D numgo1 = Game_Manager.Content.Load<Texture2D>(gollevelgo1);
-
-                    Game_Manager.screenSprites.bonustextGo = numgo;
-                    Game_Manager.screenSprites.bonustext3 = numgo3;
-                    Game_Manager.screenSprites.bonustext2 = numgo2;
-                    Game_Manager.screenSprites.bonustext1 = numgo1;
+                    Game_Manager.screenSprites.bonustextGo = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/go");
+                    Game_Manager.screenSprites.bonustext3 = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/3");
+                    Game_Manager.screenSprites.bonustext2 = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/2");
+                    Game_Manager.screenSprites.bonustext1 = Game_Manager.Content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "ScreenSprites/NumBonus/1");
                 }
                 // The terrain never collides with the water body.
                 terreno.DesactivarBodyCollisionsCon(Game_Manager.water.PhysicsBody);
@@ -328,7 +311,7 @@ namespace PiratesAttack.Screens
             // the origin, at water height.
             if (Game_Manager.Barcos.Count == 0 || Game_Manager.Barcos.Count < cantbarcosapar)
             {
-                long barcosacrear = (cantbarcosapar-Game_Manager.Barcos.Count);
+                long barcosacrear = cantbarcosapar-Game_Manager.Barcos.Count;
                 for (int i = 0; i < barcosacrear; i++)
                 {
                     int angulo = randomangle.Next(0, 360);
@@ -349,8 +332,7 @@ namespace PiratesAttack.Screens
 
             if (barcobosssetting!=null && barcoboss==null)
             {
-                string newmodel2boss = GameAssetsPath.MODELS_PATH + "Barcos/galeonboss";
-                Model barcoBossModel = Game_Manager.Content.Load<Model>(newmodel2boss);
+                Model barcoBossModel = Game_Manager.Content.Load<Model>(GameAssetsPath.MODELS_PATH + "Barcos/galeonboss");
                
                 int angulo = randomangle.Next(-180, 180);
                 Vector3 posicion = Vector3.Transform(Vector3.UnitX, Matrix.CreateRotationY(MathHelper.ToRadians(angulo)));

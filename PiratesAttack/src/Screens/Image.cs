@@ -29,9 +29,6 @@ namespace PiratesAttack.Screens
 
         public override void Draw(MenuScreen screen, bool isSelected, GameTime gameTime)
         {
-            SpriteBatch sp = screen.Screen_Manager.SpriteBatch;
-            Viewport vp = screen.Screen_Manager.GraphicsDevice.Viewport;
-
             // TransitionAlpha goes into all three color channels, so the image darkens toward
             // black during transitions instead of becoming transparent.
             screen.Screen_Manager.SpriteBatch.Draw(imagen, Position, new Color(screen.TransitionAlpha, screen.TransitionAlpha, screen.TransitionAlpha));

@@ -25,9 +25,6 @@ namespace PiratesAttack.Screens
 
         public override void Draw(MenuScreen screen, bool isSelected, GameTime gameTime)
         {
-            SpriteBatch sp = screen.Screen_Manager.SpriteBatch;
-            Viewport vp = screen.Screen_Manager.GraphicsDevice.Viewport;
-
             // Source cell in the sheet. For example, 64x64 frames at column 2, row 1 give (128,
             // 64, 64, 64).
             Rectangle rec = new Rectangle(saltosx*rect.Width, saltosy*rect.Height,rect.Width, rect.Height);

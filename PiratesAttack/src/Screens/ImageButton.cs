@@ -29,8 +29,6 @@ namespace PiratesAttack.Screens
         /// </summary>
         public override void Draw(MenuScreen screen, bool isSelected, GameTime gameTime)
         {
-            SpriteBatch batch = screen.Screen_Manager.SpriteBatch;
-            Viewport viewport = screen.Screen_Manager.GraphicsDevice.Viewport;
             // Both images are tinted by TransitionAlpha so the button fades along with the screen.
             if (isSelected)
                 screen.Screen_Manager.SpriteBatch.Draw(this.imagenselected, Position, new Color(screen.TransitionAlpha, screen.TransitionAlpha, screen.TransitionAlpha));

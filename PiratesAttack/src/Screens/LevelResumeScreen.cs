@@ -50,8 +50,7 @@ namespace PiratesAttack.Screens
             if (content == null)
                 content = new IEContentManager(Screen_Manager.Game.Services, "");
 
-            Texture2D tx = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH+"Menu/WinBoard");
-            imgBoard = new Image(tx);
+            imgBoard = new Image(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH+"Menu/WinBoard"));
 
             List<Texture2D> textures = new  List<Texture2D>(8);
 
@@ -70,13 +69,11 @@ namespace PiratesAttack.Screens
 
             // Centres the board horizontally, 20 pixels from the top: for a 1280-wide viewport and
             // a 600-wide board, x = 640 - 300 = 340.
-            Vector2 position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgBoard.GetWidth(this) / 2, 20);
-            imgBoard.Position = position;
+            imgBoard.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgBoard.GetWidth(this) / 2, 20);
 
             // Places the button help directly under the board, also centred, so its y is 20 plus
             // the board height.
-            Vector2 posit = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsinfo.GetWidth(this) / 2, 20 + imgBoard.GetHeight(this));
-            padsinfo.Position = posit;
+            padsinfo.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsinfo.GetWidth(this) / 2, 20 + imgBoard.GetHeight(this));
             // Adding both images as menu entries is what makes the base menu draw them.
             MenuEntries.Add(imgBoard);
             MenuEntries.Add(padsinfo);

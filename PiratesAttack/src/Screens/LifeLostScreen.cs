@@ -61,7 +61,7 @@ namespace PiratesAttack.Screens
             // Leaves a 20 px gap below the "you" image; with heights of 60 and 50 the hints start
             // at y = 270.
             pos = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsInfo.GetWidth(this) / 2
-                , (160 + imageEstrella.GetHeight(this) + imageYou.GetHeight(this)));
+                , 160 + imageEstrella.GetHeight(this) + imageYou.GetHeight(this));
 
             padsInfo.Position = pos;
 

@@ -130,8 +130,7 @@ namespace PiratesAttack.Screens
 
                     // Centred horizontally but placed 100 pixels above the top edge, so the top of
                     // the controls image is off screen.
-                    Vector2 controlesposition = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imagecontroles.GetWidth(this) / 2, -100);
-                    imagecontroles.Position = controlesposition;
+                    imagecontroles.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imagecontroles.GetWidth(this) / 2, -100);
                 }
 
                 // This order matters, because PantallaCargada removes the first two entries by

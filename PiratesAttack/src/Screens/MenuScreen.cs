@@ -299,9 +299,7 @@ namespace PiratesAttack.Screens
 
         public override void Draw(GameTime gameTime)
         {
-            GraphicsDevice graphics = Screen_Manager.GraphicsDevice;
             SpriteBatch spriteBatch = Screen_Manager.SpriteBatch;
-            SpriteFont font = Screen_Manager.Font;
             Viewport viewport = Screen_Manager.GraphicsDevice.Viewport;
             // The rectangle starts one pixel off-screen so the stretched background reaches the
             // left and top edges.

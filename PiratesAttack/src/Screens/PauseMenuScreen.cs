@@ -37,8 +37,7 @@ namespace PiratesAttack.Screens
             PadsInfo padsComentaries = new PadsInfo(textures);
             // The hint strip is centred horizontally at y 300; its width needs this screen, so
             // this runs after the textures load.
-            Vector2 position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsComentaries.GetWidth(this) / 2, 300);
-            padsComentaries.Position = position;
+            padsComentaries.Position = new Vector2(Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsComentaries.GetWidth(this) / 2, 300);
             MenuEntries.Add(padsComentaries);
             base.LoadContent();
 

@@ -31,7 +31,7 @@ namespace PiratesAttack.Screens
             base.LoadContent();
             if (Game_Manager.Content == null)
                 Game_Manager.Content = new IEContentManager(Screen_Manager.Game.Services, "");
-            video = Game_Manager.Content.Load<Video>(@GameAssetsPath.VIDEOS_PATH+videoname);
+            video = Game_Manager.Content.Load<Video>(GameAssetsPath.VIDEOS_PATH+videoname);
             if (player == null)
                 player = new VideoPlayer();
         }

@@ -47,8 +47,7 @@ namespace PiratesAttack.Screens
           
             // Content must be loaded before the positions are computed, because they depend on the
             // texture sizes.
-            Texture2D t2d = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "Menu/WonBoard");
-            imgBoard = new Image(t2d);
+            imgBoard = new Image(content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "Menu/WonBoard"));
          
             // Order matters: the A button hint comes first, then the exit hint, as PadsInfo
             // receives them.
@@ -61,16 +60,14 @@ namespace PiratesAttack.Screens
   
             // Centred horizontally, 20 pixels from the top; integer division may leave it one
             // pixel off centre.
-            Vector2 poslogo = new Vector2(
+            imgBoard.Position = new Vector2(
              Screen_Manager.GraphicsDevice.Viewport.Width / 2 - imgBoard.GetWidth(this) / 2, 20);
-            imgBoard.Position = poslogo;
 
             // Placed 20 pixels below the board, whose top edge is at 20, so the hints never
             // overlap it.
-            Vector2 pos = new Vector2(
+            padsinfo.Position = new Vector2(
                Screen_Manager.GraphicsDevice.Viewport.Width / 2 - padsinfo.GetWidth(this) / 2,
                40 + imgBoard.GetHeight(this));
-            padsinfo.Position = pos;
 
             MenuEntries.Add(imgBoard);
             MenuEntries.Add(padsinfo);
@@ -84,10 +81,10 @@ namespace PiratesAttack.Screens
             PlayerIndex playerIndex;
             // Either the Enter key or the A button confirms; playerIndex reports which player
             // pressed it and is not used afterwards.
-            if ((input.IsNewKeyPress(Keys.Enter,
+            if (input.IsNewKeyPress(Keys.Enter,
                 controllingPlayer, out playerIndex) ||
                 input.IsNewButtonPress(Buttons.A,
-                controllingPlayer, out playerIndex)))
+                controllingPlayer, out playerIndex))
             {
                 Game_Manager.PlaySound("BackMenu");
                 ExitScreen();
