@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 
 namespace PiratesAttack.Screens
 {
-    #region Constructor
     /// <summary>
     /// Helper class represents a clickable button menu entry
     /// </summary>
@@ -21,4 +20,3 @@ namespace PiratesAttack.Screens
         #endregion
     }
 }
-    #endregion

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using PiratesAttackLibs;
+using PiratesAttackLibs.Bases;
 using PiratesAttack.PhysicObjects;
 using JigLibX.Collision;
 using JigLibX.Geometry;
@@ -41,8 +42,8 @@ namespace PiratesAttack.Screens
         float pauseAlpha;
         int tiempocreacionBarcos = 0;
         int tiempocreacionBarcoBoss = 0;
-        System.Random randomangle = new Random();
-        System.Random randomdistataque = new Random();
+        Random randomangle = new Random();
+        Random randomdistataque = new Random();
         bool estabainactivo = true;
         RenderTarget2D renderTarget2;
  
@@ -716,7 +717,7 @@ namespace PiratesAttack.Screens
                 foreach (BallProjectile bball in Game_Manager.BallBarcosProyectiles)
                 {
 
-                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                    if (bball.State == ReusableObjectStates.Activo)
                     {
                         bball.Update(gameTime);
                         if (bball.FindCollision() != null)
@@ -727,7 +728,7 @@ namespace PiratesAttack.Screens
                 foreach (BallProjectile bball in Game_Manager.BallCannonsProyectiles)
                 {
 
-                    if (bball.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                    if (bball.State == ReusableObjectStates.Activo)
                     {
                         bball.Update(gameTime);
                         if (bball.FindCollision() != null)
@@ -747,7 +748,7 @@ namespace PiratesAttack.Screens
                 foreach (Barco b in Game_Manager.Barcos)
                 {
 
-                    if (b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                    if (b.State == ReusableObjectStates.Activo)
                         b.Update(gameTime);
 
                     // A fully destroyed boss is returned to the pool. hizocomprobacion tells the
@@ -1012,19 +1013,19 @@ namespace PiratesAttack.Screens
 
             foreach (Barco b in Game_Manager.Barcos)
             {
-                if(b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                if(b.State == ReusableObjectStates.Activo)
                    b.Draw(gameTime);
             }
 
             foreach (BallProjectile bb in Game_Manager.BallBarcosProyectiles)
             {
-                if(bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                if(bb.State == ReusableObjectStates.Activo)
                     bb.Draw(gameTime);
             }
 
             foreach (BallProjectile bb in Game_Manager.BallCannonsProyectiles)
             {
-                if (bb.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                if (bb.State == ReusableObjectStates.Activo)
                     bb.Draw(gameTime);
             }
 
@@ -1073,7 +1074,7 @@ namespace PiratesAttack.Screens
 
                 foreach (Barco b in Game_Manager.Barcos)
                 {
-                    if (b.State == PiratesAttackLibs.Bases.ReusableObjectStates.Activo)
+                    if (b.State == ReusableObjectStates.Activo)
                     {
                         b.DrawSprites(gameTime);
                     }

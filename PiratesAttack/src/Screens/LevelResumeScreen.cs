@@ -15,14 +15,6 @@ using Microsoft.Xna.Framework.Audio;
 
 namespace PiratesAttack.Screens
 {
-    #region Imports
-    using System.Collections.Generic;
-    using Microsoft.Xna.Framework;
-    using Microsoft.Xna.Framework.Content;
-    using Microsoft.Xna.Framework.Graphics;
-    using Microsoft.Xna.Framework.Input;
-    #endregion
-
     #region Constructor
 
     class LevelResumeScreen : MenuScreen

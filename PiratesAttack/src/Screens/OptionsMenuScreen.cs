@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -47,14 +48,14 @@ namespace PiratesAttack.Screens
              Texture2D controlsoffword = content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "Menu/ControlsOFF");
 
              // Only the title image goes into this PadsInfo; it acts as the options header.
-             var Imgs = new System.Collections.Generic.List<Texture2D>(1);
+             var Imgs = new List<Texture2D>(1);
 
             
              Imgs.Add(optionst);
-             padschange =  new PadsInfo(new System.Collections.Generic.List<Texture2D>(4){
+             padschange =  new PadsInfo(new List<Texture2D>(4){
                  content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"), content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Back"),
                  content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/YButtonON"), content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Change")});
-             padssel = new PadsInfo(new System.Collections.Generic.List<Texture2D>(4){
+             padssel = new PadsInfo(new List<Texture2D>(4){
                  content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/AButtonON"), content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Select"),
                  content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/BButtonON"), content.Load<Texture2D>(GameAssetsPath.TEXTURES_PATH + "GPad/Back")});
              ImageCheckButton soundMenuEntry = new ImageCheckButton(Game_Manager.SonidoOn, sonidooffword, sonidoonword, offt, onst);

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using PiratesAttack.PhysicObjects;
 using PiratesAttackLibs;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 
 namespace PiratesAttack.Screens
 {
@@ -61,12 +62,12 @@ namespace PiratesAttack.Screens
             PlayerIndex index;
             // Checks are in an else-if chain, so only one action runs per frame even if several
             // keys are newly pressed.
-            if (input.IsNewKeyPress(Microsoft.Xna.Framework.Input.Keys.Enter, controllingPlayer, out index) || input.IsNewButtonPress(Microsoft.Xna.Framework.Input.Buttons.A, controllingPlayer, out index))
+            if (input.IsNewKeyPress(Keys.Enter, controllingPlayer, out index) || input.IsNewButtonPress(Buttons.A, controllingPlayer, out index))
             {
                 Game_Manager.PlaySound("Menu Enter Selection");
                 ExitScreen();
             }
-            else if (input.IsNewKeyPress(Microsoft.Xna.Framework.Input.Keys.Escape, controllingPlayer, out index) || input.IsNewButtonPress(Microsoft.Xna.Framework.Input.Buttons.B, controllingPlayer, out index))
+            else if (input.IsNewKeyPress(Keys.Escape, controllingPlayer, out index) || input.IsNewButtonPress(Buttons.B, controllingPlayer, out index))
             {
                 MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen("If you exit now you will lose all your progress in the game?", Game_Manager, Camera_Manager);
                 confirmExitMessageBox.Accepted += ConfirmExitMessageBoxAccepted;
@@ -74,12 +75,12 @@ namespace PiratesAttack.Screens
                 Screen_Manager.AddScreen(confirmExitMessageBox, index);
 
             }
-            else if (input.IsNewKeyPress(Microsoft.Xna.Framework.Input.Keys.X, controllingPlayer, out index) || input.IsNewButtonPress(Microsoft.Xna.Framework.Input.Buttons.X, controllingPlayer, out index))
+            else if (input.IsNewKeyPress(Keys.X, controllingPlayer, out index) || input.IsNewButtonPress(Buttons.X, controllingPlayer, out index))
             {
                 Game_Manager.PlaySound("Menu Enter Selection");
                 Screen_Manager.AddScreen(new OptionsMenuScreen(Game_Manager, Camera_Manager), index);
             }
-            else if (input.IsNewKeyPress(Microsoft.Xna.Framework.Input.Keys.Y, controllingPlayer, out index) || input.IsNewButtonPress(Microsoft.Xna.Framework.Input.Buttons.Y, controllingPlayer, out index))
+            else if (input.IsNewKeyPress(Keys.Y, controllingPlayer, out index) || input.IsNewButtonPress(Buttons.Y, controllingPlayer, out index))
             {
                 Game_Manager.PlaySound("Menu Enter Selection");
                 Screen_Manager.AddScreen(new CannonStoreScreen(Game_Manager, Camera_Manager), index);
