@@ -24,8 +24,8 @@ namespace PiratesAttack.Screens
          public BackgroundScreen(GameManager gameM, CameraManager camaraM)
             : base(gameM,camaraM)
         {
-            TransitionOnTime = TimeSpan.FromSeconds(0.0);
-            TransitionOffTime = TimeSpan.FromSeconds(0.0);
+            TransitionOnTime = TimeSpan.Zero;
+            TransitionOffTime = TimeSpan.Zero;
         }
 
 

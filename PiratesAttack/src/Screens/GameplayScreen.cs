@@ -137,7 +137,7 @@ namespace PiratesAttack.Screens
             // zero. The timer values are overwritten further down depending on whether the level
             // is a bonus level.
             Game_Manager.StartTiempo = false;
-            Game_Manager.VidaIsla = 100;
+            Game_Manager.VidaIsla = Game_Manager.Vida;
             Game_Manager.CantidadVidasIsla = 3;
             Game_Manager.TiempoNivel = new TimeSpan(0, 60, 0);
             Game_Manager.BarcosCreados = 0;
@@ -380,7 +380,7 @@ namespace PiratesAttack.Screens
             {
                 Game_Manager.StartTiempo = true;
                 Game_Manager.TiempoNivel = new TimeSpan(0, 60, 0);
-                Game_Manager.Target = new Vector3(0, 0, 0);
+                Game_Manager.Target = Vector3.Zero;
                 for (int i = 0; i < Game_Manager.Barcos.Count; i++)
                 {
                     Game_Manager.Barcos[i].IniciarBarcoLevel(this, Game_Manager.DistBarcosAtaque);
@@ -693,16 +693,16 @@ namespace PiratesAttack.Screens
                 }
 
 
-                // Converts ticks to seconds (10,000,000 ticks per second). The physics step is
+                // Converts ticks to seconds. The physics step is
                 // capped at 1/60 s, so a 50 ms frame still advances the simulation by only 0.0167
                 // s. Long frames slow the simulation down rather than letting bodies jump through
                 // each other.
-                float fElapsedTime = gameTime.ElapsedGameTime.Ticks / 10000000.0f;
+                float fElapsedTime = gameTime.ElapsedGameTime.Ticks / (float)TimeSpan.TicksPerSecond;
 
-                if (fElapsedTime < 0.016666668f)
+                if (fElapsedTime < 1f / 60f)
                     physicSystem.Integrate(fElapsedTime);
                 else
-                    physicSystem.Integrate(0.016666668f);
+                    physicSystem.Integrate(1f / 60f);
 
                 if (Game_Manager.cielo != null)
                     Game_Manager.cielo.Update(gameTime);
