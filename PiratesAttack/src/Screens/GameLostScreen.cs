@@ -73,11 +73,8 @@ namespace PiratesAttack.Screens
 
             PlayerIndex playerIndex;
 
-            // We pass in our ControllingPlayer, which may either be null (to
-            // accept input from any player) or a specific index. If we pass a null
-            // controlling player, the InputState helper returns to us which player
-            // actually provided the input. We pass that through to OnSelectEntry and
-            // OnCancel, so they can tell which player triggered the event.
+            // We pass in our ControllingPlayer, but InputState checks all four slots
+            // and always reports PlayerIndex.One.
             if (input.IsNewKeyPress(Keys.Enter, ControllingPlayer, out playerIndex) ||
                 input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerIndex))
             {
