@@ -106,7 +106,7 @@ namespace PiratesAttack
                     // each quad is square. The centre is raised by that amount so the bottom edge
                     // rests on the given position.
                     float randomHalfLength = randoms.ElementAt(j);
-                    float rValue1 = -randoms.ElementAt(j);
+                    float rValue1 = -randomHalfLength;
 
                     j++;
 

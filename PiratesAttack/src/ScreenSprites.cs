@@ -278,11 +278,10 @@ namespace PiratesAttack
                 PlayAnimCannonLoadIsl = true;
                 tiempocannonload = salto;
                 float frame = tiempocannonload / intervaloCannonLoad;
-                int filasCompletas = (int)(frame / columnsiCLoad);
+                float filas = frame / columnsiCLoad;
+                int filasCompletas = (int)filas;
 
                 saltoscannonloadyf = filasCompletas;
-
-                float filas = (frame / columnsiCLoad);
 
                 // The whole rows done give the 0-based row, the part of a row the column.
                 saltoscannonloadxc = (int)((filas - filasCompletas) / (1f / columnsiCLoad));
